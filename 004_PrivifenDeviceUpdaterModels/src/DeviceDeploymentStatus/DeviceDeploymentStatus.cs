@@ -1,0 +1,28 @@
+#pragma warning disable 1591, 0612, 3021
+#region Designer generated code
+
+using pb = global::Google.Protobuf;
+using pbc = global::Google.Protobuf.Collections;
+using pbr = global::Google.Protobuf.Reflection;
+using scg = global::System.Collections.Generic;
+namespace Privifen.DeviceUpdater.Models.DeviceDeploymentStatus {
+
+#region Enums
+/// <summary>
+/// Numbers match DeploymentStatus except 4, which here is AlreadyUpToDate, not
+/// CompletedWithFailures, so converting by number misreads it.
+/// </summary>
+public enum DeviceDeploymentStatus {
+  [pbr::OriginalName("unknown")] Unknown = 0,
+  [pbr::OriginalName("scheduled")] Scheduled = 1,
+  [pbr::OriginalName("inProgress")] InProgress = 2,
+  [pbr::OriginalName("completed")] Completed = 3,
+  [pbr::OriginalName("alreadyUpToDate")] AlreadyUpToDate = 4,
+  [pbr::OriginalName("failed")] Failed = 5,
+  [pbr::OriginalName("skipped")] Skipped = 6,
+  [pbr::OriginalName("executed")] Executed = 7,
+}
+#endregion
+
+}
+#endregion Designer generated code

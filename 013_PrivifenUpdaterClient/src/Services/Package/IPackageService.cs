@@ -1,0 +1,13 @@
+using Privifen.DeviceUpdater.Models.ClientUpdate;
+
+namespace Privifen.UpdaterClient.Services.Package;
+
+public interface IPackageService
+{
+    /// <summary>
+    /// Takes full package info, while CleanupPackage takes only a string id.
+    /// </summary>
+    public bool PackageExists(DeploymentPackageInfo packageId);
+
+    public bool CleanupPackage(string packageId);
+}
