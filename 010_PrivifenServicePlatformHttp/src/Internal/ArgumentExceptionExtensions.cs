@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 namespace Privifen.ServicePlatform.Http.Internal;
 
 /// <summary>
@@ -12,7 +14,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/>
     /// is <see langword="null"/> or whitespace.</exception>
-    public static void ThrowIfNullOrWhiteSpace(string? value, string? paramName)
+    public static void ThrowIfNullOrWhiteSpace(this string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // Null, empty and whitespace-only strings such as " \t" all throw here.
         if (string.IsNullOrWhiteSpace(value))
@@ -28,7 +30,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="value">The value whose validity to check.</param>
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/> is <see cref="Guid.Empty"/>.</exception>
-    public static void ThrowIfEmptyGuid(Guid value, string? paramName)
+    public static void ThrowIfEmptyGuid(this Guid value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // Only Guid.Empty is rejected. Every other Guid passes.
         if (value == Guid.Empty)
@@ -44,7 +46,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/>
     /// is <see langword="null"/> or whitespace.</exception>
-    public static void ThrowIfMissingSelfLink(string? value, string? paramName)
+    public static void ThrowIfMissingSelfLink(this string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // A whitespace-only href counts as missing, just like an absent self link.
         if (string.IsNullOrWhiteSpace(value))
@@ -64,7 +66,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/> is <see langword="null"/>.</exception>
     [CLSCompliant(false)]
-    public static void ThrowIfMissingSelfLink(Uri? value, string? paramName)
+    public static void ThrowIfMissingSelfLink(this Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // Only null is checked. A non-null Uri passes without its content being inspected, even
         // though the message mentions whitespace.
@@ -85,7 +87,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/>
     /// is <see langword="null"/> or whitespace.</exception>
-    public static void ThrowIfMissingEditLink(string? value, string? paramName)
+    public static void ThrowIfMissingEditLink(this string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // A whitespace-only href counts as a missing edit link.
         if (string.IsNullOrWhiteSpace(value))
@@ -105,7 +107,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/> is <see langword="null"/>.</exception>
     [CLSCompliant(false)]
-    public static void ThrowIfMissingEditLink(Uri? value, string? paramName)
+    public static void ThrowIfMissingEditLink(this Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // Only null is rejected here. The Uri's value is not examined.
         if (value == null)
@@ -124,7 +126,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/>
     /// is <see langword="null"/> or whitespace.</exception>
-    public static void ThrowIfMissingEditMediaLink(string? value, string? paramName)
+    public static void ThrowIfMissingEditMediaLink(this string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // A whitespace-only href counts as a missing edit-media link.
         if (string.IsNullOrWhiteSpace(value))
@@ -144,7 +146,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/> is <see langword="null"/>.</exception>
     [CLSCompliant(false)]
-    public static void ThrowIfMissingEditMediaLink(Uri? value, string? paramName)
+    public static void ThrowIfMissingEditMediaLink(this Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // Only null is rejected. Any non-null Uri passes.
         if (value == null)
@@ -163,7 +165,7 @@ internal static class ArgumentExceptionExtensions
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentException">The <paramref name="value"/>
     /// is <see langword="null"/> or whitespace.</exception>
-    public static void ThrowIfMissingETagAttribute(string? value, string? paramName)
+    public static void ThrowIfMissingETagAttribute(this string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // A blank etag counts as absent, because the message ties the etag to if-match updates of
         // entries.
@@ -173,5 +175,29 @@ internal static class ArgumentExceptionExtensions
             throw new ArgumentException($"Entry XML root element must contain the attribute '{Constants.FusionAtom.Attributes.ETag}' "
                 + "with value that is not null or whitespace in order to perform if-match precondition updates to entries.", paramName);
         }
+    }
+}
+
+/// <summary>
+/// Provides the checks of <see cref="ArgumentExceptionExtensions"/> as static members of <see cref="ArgumentException"/>.
+/// </summary>
+internal static class ArgumentExceptionStaticExtensions
+{
+    extension(ArgumentException)
+    {
+        public static void ThrowIfEmptyGuid(Guid value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            => value.ThrowIfEmptyGuid(paramName);
+
+        public static void ThrowIfMissingSelfLink(Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            => value.ThrowIfMissingSelfLink(paramName);
+
+        public static void ThrowIfMissingEditLink(Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            => value.ThrowIfMissingEditLink(paramName);
+
+        public static void ThrowIfMissingEditMediaLink(Uri? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            => value.ThrowIfMissingEditMediaLink(paramName);
+
+        public static void ThrowIfMissingETagAttribute(string? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            => value.ThrowIfMissingETagAttribute(paramName);
     }
 }

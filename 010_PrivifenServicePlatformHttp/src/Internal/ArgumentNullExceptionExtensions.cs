@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 namespace Privifen.ServicePlatform.Http.Internal;
 
 /// <summary>
@@ -11,7 +13,7 @@ internal static class ArgumentNullExceptionExtensions
     /// <param name="value">The value whose validity to check.</param>
     /// <param name="paramName">The name of the parameter associated with <paramref name="value"/>.</param>
     /// <exception cref="ArgumentNullException">The <paramref name="value"/> is <see langword="null"/>.</exception>
-    public static void ThrowIfNull(object? value, string? paramName)
+    public static void ThrowIfNull(this object? value, [CallerArgumentExpression(nameof(value))] string? paramName = null)
     {
         // The parameter is object?, so a value type argument boxes to non-null and never throws. A
         // Nullable<T> without a value boxes to null and does throw.
