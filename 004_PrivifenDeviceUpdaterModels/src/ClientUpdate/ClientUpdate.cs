@@ -1,4 +1,5 @@
 #pragma warning disable 1591, 0219, 0414
+#pragma warning disable 1591, 0612, 3021
 #region Designer generated code
 
 using pb = global::Google.Protobuf;
@@ -54,12 +55,14 @@ namespace Privifen.DeviceUpdater.Models.ClientUpdate {
             "SWQYASABKAkSGAoQaW5zdGFsbEFyZ3VtZW50cxgCIAEoCRIYChB1cGdyYWRl",
             "QXJndW1lbnRzGAMgASgJKlQKElBhY2thZ2VMaWNlbnNlVHlwZRIfCht1bmRl",
             "ZmluZWRQYWNrYWdlTGljZW5zZVR5cGUQABINCglub0xpY2Vuc2UQARIOCgpk",
-            "YWtMaWNlbnNlEAIqSwoLUGFja2FnZVR5cGUSGAoUdW5kZWZpbmVkUGFja2Fn",
-            "ZVR5cGUQABIQCgxleGVJbnN0YWxsZXIQARIQCgxtc2lJbnN0YWxsZXIQAiqM",
-            "AQoSRGVwbG95bWVudExvZ0xldmVsEh8KG3VuZGVmaW5lZERlcGxveW1lbnRM",
-            "b2dMZXZlbBAAEggKBG5vbmUQARIJCgV0cmFjZRACEgkKBWRlYnVnEAMSDwoL",
-            "aW5mb3JtYXRpb24QBBILCgd3YXJuaW5nEAUSCQoFZXJyb3IQBhIMCghjcml0",
-            "aWNhbBAHYgZwcm90bzM="));
+            "YWtMaWNlbnNlEAIqgAEKC1BhY2thZ2VUeXBlEhgKFHVuZGVmaW5lZFBhY2th",
+            "Z2VUeXBlEAASEAoMZXhlSW5zdGFsbGVyEAESEAoMbXNpSW5zdGFsbGVyEAIS",
+            "DwoLV0lORE9XU19FWEUQARIPCgtXSU5ET1dTX01TSRACEg0KCUxJTlVYX0RF",
+            "QhADGgIQASqaAQoSRGVwbG95bWVudExvZ0xldmVsEh8KG3VuZGVmaW5lZERl",
+            "cGxveW1lbnRMb2dMZXZlbBAAEggKBG5vbmUQARIJCgV0cmFjZRACEgkKBWRl",
+            "YnVnEAMSDwoLaW5mb3JtYXRpb24QBBILCgd3YXJuaW5nEAUSCQoFZXJyb3IQ",
+            "BhIMCghjcml0aWNhbBAHEggKBGluZm8QBBoCEAFCLaoCKlByaXZpZmVuLkRl",
+            "dmljZVVwZGF0ZXIuTW9kZWxzLkNsaWVudFVwZGF0ZWIGcHJvdG8z"));
       // This builds the descriptor from the serialized file bytes, with the Timestamp and Duration
       // descriptors supplied as dependencies for the fields that use them. Enum and message types
       // must be listed in the order the descriptor declares them, and each name array must follow
@@ -77,6 +80,92 @@ namespace Privifen.DeviceUpdater.Models.ClientUpdate {
     #endregion
 
   }
+#region Enums
+/// <summary>package license type enum</summary>
+public enum PackageLicenseType {
+  /// <summary>
+  /// undefined value
+  /// </summary>
+  [pbr::OriginalName("undefinedPackageLicenseType")] UndefinedPackageLicenseType = 0,
+  /// <summary>
+  /// no license
+  /// </summary>
+  [pbr::OriginalName("noLicense")] NoLicense = 1,
+  /// <summary>
+  /// Privifen license
+  /// </summary>
+  [pbr::OriginalName("obdeniaLicense")] ObdeniaLicense = 2,
+}
+
+/// <summary>package type enum</summary>
+public enum PackageType {
+  /// <summary>
+  /// undefined value
+  /// </summary>
+  [pbr::OriginalName("undefinedPackageType")] UndefinedPackageType = 0,
+  /// <summary>
+  /// exe executable installer
+  /// </summary>
+  [pbr::OriginalName("exeInstaller")] ExeInstaller = 1,
+  /// <summary>
+  /// msi executable installer
+  /// </summary>
+  [pbr::OriginalName("msiInstaller")] MsiInstaller = 2,
+  /// <summary>
+  /// windows exe installer (same value as exeInstaller)
+  /// </summary>
+  [pbr::OriginalName("WINDOWS_EXE", PreferredAlias = false)] WINDOWS_EXE = 1,
+  /// <summary>
+  /// windows msi installer (same value as msiInstaller)
+  /// </summary>
+  [pbr::OriginalName("WINDOWS_MSI", PreferredAlias = false)] WINDOWS_MSI = 2,
+  /// <summary>
+  /// linux deb package
+  /// </summary>
+  [pbr::OriginalName("LINUX_DEB")] LINUX_DEB = 3,
+}
+
+/// <summary>deployment log level</summary>
+public enum DeploymentLogLevel {
+  /// <summary>
+  /// undefined value
+  /// </summary>
+  [pbr::OriginalName("undefinedDeploymentLogLevel")] UndefinedDeploymentLogLevel = 0,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=
+  /// </summary>
+  [pbr::OriginalName("none")] None = 1,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/v
+  /// </summary>
+  [pbr::OriginalName("trace")] Trace = 2,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/d
+  /// </summary>
+  [pbr::OriginalName("debug")] Debug = 3,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/i
+  /// </summary>
+  [pbr::OriginalName("information")] Information = 4,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/w
+  /// </summary>
+  [pbr::OriginalName("warning")] Warning = 5,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/e
+  /// </summary>
+  [pbr::OriginalName("error")] Error = 6,
+  /// <summary>
+  /// $(PrivifenDeploymentLogLevel)=/c
+  /// </summary>
+  [pbr::OriginalName("critical")] Critical = 7,
+  /// <summary>
+  /// same value as information
+  /// </summary>
+  [pbr::OriginalName("info", PreferredAlias = false)] Info = 4,
+}
+#endregion
+
   #region Messages
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
   public sealed partial class DeploymentInfo : pb::IMessage<DeploymentInfo> {
@@ -478,6 +567,1334 @@ namespace Privifen.DeviceUpdater.Models.ClientUpdate {
         }
       }
     }
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class DeploymentPackageInfo : pb::IMessage<DeploymentPackageInfo>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<DeploymentPackageInfo> _parser = new pb::MessageParser<DeploymentPackageInfo>(() => new DeploymentPackageInfo());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<DeploymentPackageInfo> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Privifen.DeviceUpdater.Models.ClientUpdate.ClientUpdateReflection.Descriptor.MessageTypes[1]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentPackageInfo() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentPackageInfo(DeploymentPackageInfo other) : this() {
+      packageId_ = other.packageId_;
+      downloadUri_ = other.downloadUri_;
+      size_ = other.size_;
+      hash_ = other.hash_;
+      packageType_ = other.packageType_;
+      installerInfo_ = other.installerInfo_ != null ? other.installerInfo_.Clone() : null;
+      version_ = other.version_;
+      licenseInfo_ = other.licenseInfo_ != null ? other.licenseInfo_.Clone() : null;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentPackageInfo Clone() {
+      return new DeploymentPackageInfo(this);
+    }
+
+    /// <summary>Field number for the "packageId" field.</summary>
+    public const int PackageIdFieldNumber = 1;
+    private string packageId_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string PackageId {
+      get { return packageId_; }
+      set {
+        packageId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "downloadUri" field.</summary>
+    public const int DownloadUriFieldNumber = 2;
+    private string downloadUri_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string DownloadUri {
+      get { return downloadUri_; }
+      set {
+        downloadUri_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "size" field.</summary>
+    public const int SizeFieldNumber = 3;
+    private long size_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long Size {
+      get { return size_; }
+      set {
+        size_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "hash" field.</summary>
+    public const int HashFieldNumber = 4;
+    private string hash_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Hash {
+      get { return hash_; }
+      set {
+        hash_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "packageType" field.</summary>
+    public const int PackageTypeFieldNumber = 5;
+    private global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType packageType_ = global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType PackageType {
+      get { return packageType_; }
+      set {
+        packageType_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "installerInfo" field.</summary>
+    public const int InstallerInfoFieldNumber = 6;
+    private global::Privifen.DeviceUpdater.Models.ClientUpdate.InstallerInfo installerInfo_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Privifen.DeviceUpdater.Models.ClientUpdate.InstallerInfo InstallerInfo {
+      get { return installerInfo_; }
+      set {
+        installerInfo_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "version" field.</summary>
+    public const int VersionFieldNumber = 7;
+    private string version_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Version {
+      get { return version_; }
+      set {
+        version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "licenseInfo" field.</summary>
+    public const int LicenseInfoFieldNumber = 8;
+    private global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseInfo licenseInfo_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseInfo LicenseInfo {
+      get { return licenseInfo_; }
+      set {
+        licenseInfo_ = value;
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as DeploymentPackageInfo);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(DeploymentPackageInfo other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (PackageId != other.PackageId) return false;
+      if (DownloadUri != other.DownloadUri) return false;
+      if (Size != other.Size) return false;
+      if (Hash != other.Hash) return false;
+      if (PackageType != other.PackageType) return false;
+      if (!object.Equals(InstallerInfo, other.InstallerInfo)) return false;
+      if (Version != other.Version) return false;
+      if (!object.Equals(LicenseInfo, other.LicenseInfo)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (PackageId.Length != 0) hash ^= PackageId.GetHashCode();
+      if (DownloadUri.Length != 0) hash ^= DownloadUri.GetHashCode();
+      if (Size != 0L) hash ^= Size.GetHashCode();
+      if (Hash.Length != 0) hash ^= Hash.GetHashCode();
+      if (PackageType != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType) hash ^= PackageType.GetHashCode();
+      if (installerInfo_ != null) hash ^= InstallerInfo.GetHashCode();
+      if (Version.Length != 0) hash ^= Version.GetHashCode();
+      if (licenseInfo_ != null) hash ^= LicenseInfo.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (PackageId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(PackageId);
+      }
+      if (DownloadUri.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(DownloadUri);
+      }
+      if (Size != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(Size);
+      }
+      if (Hash.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(Hash);
+      }
+      if (PackageType != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType) {
+        output.WriteRawTag(40);
+        output.WriteEnum((int) PackageType);
+      }
+      if (installerInfo_ != null) {
+        output.WriteRawTag(50);
+        output.WriteMessage(InstallerInfo);
+      }
+      if (Version.Length != 0) {
+        output.WriteRawTag(58);
+        output.WriteString(Version);
+      }
+      if (licenseInfo_ != null) {
+        output.WriteRawTag(66);
+        output.WriteMessage(LicenseInfo);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (PackageId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(PackageId);
+      }
+      if (DownloadUri.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(DownloadUri);
+      }
+      if (Size != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(Size);
+      }
+      if (Hash.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(Hash);
+      }
+      if (PackageType != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType) {
+        output.WriteRawTag(40);
+        output.WriteEnum((int) PackageType);
+      }
+      if (installerInfo_ != null) {
+        output.WriteRawTag(50);
+        output.WriteMessage(InstallerInfo);
+      }
+      if (Version.Length != 0) {
+        output.WriteRawTag(58);
+        output.WriteString(Version);
+      }
+      if (licenseInfo_ != null) {
+        output.WriteRawTag(66);
+        output.WriteMessage(LicenseInfo);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (PackageId.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(PackageId);
+      }
+      if (DownloadUri.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(DownloadUri);
+      }
+      if (Size != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(Size);
+      }
+      if (Hash.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
+      }
+      if (PackageType != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType) {
+        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) PackageType);
+      }
+      if (installerInfo_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(InstallerInfo);
+      }
+      if (Version.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
+      }
+      if (licenseInfo_ != null) {
+        size += 1 + pb::CodedOutputStream.ComputeMessageSize(LicenseInfo);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(DeploymentPackageInfo other) {
+      if (other == null) {
+        return;
+      }
+      if (other.PackageId.Length != 0) {
+        PackageId = other.PackageId;
+      }
+      if (other.DownloadUri.Length != 0) {
+        DownloadUri = other.DownloadUri;
+      }
+      if (other.Size != 0L) {
+        Size = other.Size;
+      }
+      if (other.Hash.Length != 0) {
+        Hash = other.Hash;
+      }
+      if (other.PackageType != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType.UndefinedPackageType) {
+        PackageType = other.PackageType;
+      }
+      if (other.installerInfo_ != null) {
+        if (installerInfo_ == null) {
+          InstallerInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.InstallerInfo();
+        }
+        InstallerInfo.MergeFrom(other.InstallerInfo);
+      }
+      if (other.Version.Length != 0) {
+        Version = other.Version;
+      }
+      if (other.licenseInfo_ != null) {
+        if (licenseInfo_ == null) {
+          LicenseInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseInfo();
+        }
+        LicenseInfo.MergeFrom(other.LicenseInfo);
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            PackageId = input.ReadString();
+            break;
+          }
+          case 18: {
+            DownloadUri = input.ReadString();
+            break;
+          }
+          case 24: {
+            Size = input.ReadInt64();
+            break;
+          }
+          case 34: {
+            Hash = input.ReadString();
+            break;
+          }
+          case 40: {
+            PackageType = (global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType) input.ReadEnum();
+            break;
+          }
+          case 50: {
+            if (installerInfo_ == null) {
+              InstallerInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.InstallerInfo();
+            }
+            input.ReadMessage(InstallerInfo);
+            break;
+          }
+          case 58: {
+            Version = input.ReadString();
+            break;
+          }
+          case 66: {
+            if (licenseInfo_ == null) {
+              LicenseInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseInfo();
+            }
+            input.ReadMessage(LicenseInfo);
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            PackageId = input.ReadString();
+            break;
+          }
+          case 18: {
+            DownloadUri = input.ReadString();
+            break;
+          }
+          case 24: {
+            Size = input.ReadInt64();
+            break;
+          }
+          case 34: {
+            Hash = input.ReadString();
+            break;
+          }
+          case 40: {
+            PackageType = (global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageType) input.ReadEnum();
+            break;
+          }
+          case 50: {
+            if (installerInfo_ == null) {
+              InstallerInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.InstallerInfo();
+            }
+            input.ReadMessage(InstallerInfo);
+            break;
+          }
+          case 58: {
+            Version = input.ReadString();
+            break;
+          }
+          case 66: {
+            if (licenseInfo_ == null) {
+              LicenseInfo = new global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseInfo();
+            }
+            input.ReadMessage(LicenseInfo);
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class PackageLicenseInfo : pb::IMessage<PackageLicenseInfo>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<PackageLicenseInfo> _parser = new pb::MessageParser<PackageLicenseInfo>(() => new PackageLicenseInfo());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<PackageLicenseInfo> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Privifen.DeviceUpdater.Models.ClientUpdate.ClientUpdateReflection.Descriptor.MessageTypes[2]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public PackageLicenseInfo() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public PackageLicenseInfo(PackageLicenseInfo other) : this() {
+      type_ = other.type_;
+      permissionName_ = other.permissionName_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public PackageLicenseInfo Clone() {
+      return new PackageLicenseInfo(this);
+    }
+
+    /// <summary>Field number for the "type" field.</summary>
+    public const int TypeFieldNumber = 1;
+    private global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType type_ = global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType Type {
+      get { return type_; }
+      set {
+        type_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "permissionName" field.</summary>
+    public const int PermissionNameFieldNumber = 2;
+    private string permissionName_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string PermissionName {
+      get { return permissionName_; }
+      set {
+        permissionName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as PackageLicenseInfo);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(PackageLicenseInfo other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (Type != other.Type) return false;
+      if (PermissionName != other.PermissionName) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (Type != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType) hash ^= Type.GetHashCode();
+      if (PermissionName.Length != 0) hash ^= PermissionName.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (Type != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType) {
+        output.WriteRawTag(8);
+        output.WriteEnum((int) Type);
+      }
+      if (PermissionName.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(PermissionName);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (Type != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType) {
+        output.WriteRawTag(8);
+        output.WriteEnum((int) Type);
+      }
+      if (PermissionName.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(PermissionName);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (Type != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType) {
+        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Type);
+      }
+      if (PermissionName.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(PermissionName);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(PackageLicenseInfo other) {
+      if (other == null) {
+        return;
+      }
+      if (other.Type != global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType.UndefinedPackageLicenseType) {
+        Type = other.Type;
+      }
+      if (other.PermissionName.Length != 0) {
+        PermissionName = other.PermissionName;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 8: {
+            Type = (global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType) input.ReadEnum();
+            break;
+          }
+          case 18: {
+            PermissionName = input.ReadString();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 8: {
+            Type = (global::Privifen.DeviceUpdater.Models.ClientUpdate.PackageLicenseType) input.ReadEnum();
+            break;
+          }
+          case 18: {
+            PermissionName = input.ReadString();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class DeploymentLicenseInfo : pb::IMessage<DeploymentLicenseInfo>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<DeploymentLicenseInfo> _parser = new pb::MessageParser<DeploymentLicenseInfo>(() => new DeploymentLicenseInfo());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<DeploymentLicenseInfo> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Privifen.DeviceUpdater.Models.ClientUpdate.ClientUpdateReflection.Descriptor.MessageTypes[3]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentLicenseInfo() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentLicenseInfo(DeploymentLicenseInfo other) : this() {
+      licenseId_ = other.licenseId_;
+      downloadUri_ = other.downloadUri_;
+      size_ = other.size_;
+      hash_ = other.hash_;
+      installPath_ = other.installPath_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public DeploymentLicenseInfo Clone() {
+      return new DeploymentLicenseInfo(this);
+    }
+
+    /// <summary>Field number for the "licenseId" field.</summary>
+    public const int LicenseIdFieldNumber = 1;
+    private string licenseId_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string LicenseId {
+      get { return licenseId_; }
+      set {
+        licenseId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "downloadUri" field.</summary>
+    public const int DownloadUriFieldNumber = 2;
+    private string downloadUri_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string DownloadUri {
+      get { return downloadUri_; }
+      set {
+        downloadUri_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "size" field.</summary>
+    public const int SizeFieldNumber = 3;
+    private long size_;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public long Size {
+      get { return size_; }
+      set {
+        size_ = value;
+      }
+    }
+
+    /// <summary>Field number for the "hash" field.</summary>
+    public const int HashFieldNumber = 4;
+    private string hash_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string Hash {
+      get { return hash_; }
+      set {
+        hash_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "installPath" field.</summary>
+    public const int InstallPathFieldNumber = 5;
+    private string installPath_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string InstallPath {
+      get { return installPath_; }
+      set {
+        installPath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as DeploymentLicenseInfo);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(DeploymentLicenseInfo other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (LicenseId != other.LicenseId) return false;
+      if (DownloadUri != other.DownloadUri) return false;
+      if (Size != other.Size) return false;
+      if (Hash != other.Hash) return false;
+      if (InstallPath != other.InstallPath) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (LicenseId.Length != 0) hash ^= LicenseId.GetHashCode();
+      if (DownloadUri.Length != 0) hash ^= DownloadUri.GetHashCode();
+      if (Size != 0L) hash ^= Size.GetHashCode();
+      if (Hash.Length != 0) hash ^= Hash.GetHashCode();
+      if (InstallPath.Length != 0) hash ^= InstallPath.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (LicenseId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(LicenseId);
+      }
+      if (DownloadUri.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(DownloadUri);
+      }
+      if (Size != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(Size);
+      }
+      if (Hash.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(Hash);
+      }
+      if (InstallPath.Length != 0) {
+        output.WriteRawTag(42);
+        output.WriteString(InstallPath);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (LicenseId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(LicenseId);
+      }
+      if (DownloadUri.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(DownloadUri);
+      }
+      if (Size != 0L) {
+        output.WriteRawTag(24);
+        output.WriteInt64(Size);
+      }
+      if (Hash.Length != 0) {
+        output.WriteRawTag(34);
+        output.WriteString(Hash);
+      }
+      if (InstallPath.Length != 0) {
+        output.WriteRawTag(42);
+        output.WriteString(InstallPath);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (LicenseId.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(LicenseId);
+      }
+      if (DownloadUri.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(DownloadUri);
+      }
+      if (Size != 0L) {
+        size += 1 + pb::CodedOutputStream.ComputeInt64Size(Size);
+      }
+      if (Hash.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
+      }
+      if (InstallPath.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(InstallPath);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(DeploymentLicenseInfo other) {
+      if (other == null) {
+        return;
+      }
+      if (other.LicenseId.Length != 0) {
+        LicenseId = other.LicenseId;
+      }
+      if (other.DownloadUri.Length != 0) {
+        DownloadUri = other.DownloadUri;
+      }
+      if (other.Size != 0L) {
+        Size = other.Size;
+      }
+      if (other.Hash.Length != 0) {
+        Hash = other.Hash;
+      }
+      if (other.InstallPath.Length != 0) {
+        InstallPath = other.InstallPath;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            LicenseId = input.ReadString();
+            break;
+          }
+          case 18: {
+            DownloadUri = input.ReadString();
+            break;
+          }
+          case 24: {
+            Size = input.ReadInt64();
+            break;
+          }
+          case 34: {
+            Hash = input.ReadString();
+            break;
+          }
+          case 42: {
+            InstallPath = input.ReadString();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            LicenseId = input.ReadString();
+            break;
+          }
+          case 18: {
+            DownloadUri = input.ReadString();
+            break;
+          }
+          case 24: {
+            Size = input.ReadInt64();
+            break;
+          }
+          case 34: {
+            Hash = input.ReadString();
+            break;
+          }
+          case 42: {
+            InstallPath = input.ReadString();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
+  }
+
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed partial class InstallerInfo : pb::IMessage<InstallerInfo>
+  #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      , pb::IBufferMessage
+  #endif
+  {
+    private static readonly pb::MessageParser<InstallerInfo> _parser = new pb::MessageParser<InstallerInfo>(() => new InstallerInfo());
+    private pb::UnknownFieldSet _unknownFields;
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pb::MessageParser<InstallerInfo> Parser { get { return _parser; } }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::Privifen.DeviceUpdater.Models.ClientUpdate.ClientUpdateReflection.Descriptor.MessageTypes[4]; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public InstallerInfo() {
+      OnConstruction();
+    }
+
+    partial void OnConstruction();
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public InstallerInfo(InstallerInfo other) : this() {
+      productId_ = other.productId_;
+      installArguments_ = other.installArguments_;
+      upgradeArguments_ = other.upgradeArguments_;
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public InstallerInfo Clone() {
+      return new InstallerInfo(this);
+    }
+
+    /// <summary>Field number for the "productId" field.</summary>
+    public const int ProductIdFieldNumber = 1;
+    private string productId_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string ProductId {
+      get { return productId_; }
+      set {
+        productId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "installArguments" field.</summary>
+    public const int InstallArgumentsFieldNumber = 2;
+    private string installArguments_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string InstallArguments {
+      get { return installArguments_; }
+      set {
+        installArguments_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    /// <summary>Field number for the "upgradeArguments" field.</summary>
+    public const int UpgradeArgumentsFieldNumber = 3;
+    private string upgradeArguments_ = "";
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public string UpgradeArguments {
+      get { return upgradeArguments_; }
+      set {
+        upgradeArguments_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
+      }
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override bool Equals(object other) {
+      return Equals(other as InstallerInfo);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public bool Equals(InstallerInfo other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if (ProductId != other.ProductId) return false;
+      if (InstallArguments != other.InstallArguments) return false;
+      if (UpgradeArguments != other.UpgradeArguments) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override int GetHashCode() {
+      int hash = 1;
+      if (ProductId.Length != 0) hash ^= ProductId.GetHashCode();
+      if (InstallArguments.Length != 0) hash ^= InstallArguments.GetHashCode();
+      if (UpgradeArguments.Length != 0) hash ^= UpgradeArguments.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void WriteTo(pb::CodedOutputStream output) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      output.WriteRawMessage(this);
+    #else
+      if (ProductId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(ProductId);
+      }
+      if (InstallArguments.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(InstallArguments);
+      }
+      if (UpgradeArguments.Length != 0) {
+        output.WriteRawTag(26);
+        output.WriteString(UpgradeArguments);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(output);
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      if (ProductId.Length != 0) {
+        output.WriteRawTag(10);
+        output.WriteString(ProductId);
+      }
+      if (InstallArguments.Length != 0) {
+        output.WriteRawTag(18);
+        output.WriteString(InstallArguments);
+      }
+      if (UpgradeArguments.Length != 0) {
+        output.WriteRawTag(26);
+        output.WriteString(UpgradeArguments);
+      }
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+    #endif
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public int CalculateSize() {
+      int size = 0;
+      if (ProductId.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(ProductId);
+      }
+      if (InstallArguments.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(InstallArguments);
+      }
+      if (UpgradeArguments.Length != 0) {
+        size += 1 + pb::CodedOutputStream.ComputeStringSize(UpgradeArguments);
+      }
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(InstallerInfo other) {
+      if (other == null) {
+        return;
+      }
+      if (other.ProductId.Length != 0) {
+        ProductId = other.ProductId;
+      }
+      if (other.InstallArguments.Length != 0) {
+        InstallArguments = other.InstallArguments;
+      }
+      if (other.UpgradeArguments.Length != 0) {
+        UpgradeArguments = other.UpgradeArguments;
+      }
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    public void MergeFrom(pb::CodedInputStream input) {
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+      input.ReadRawMessage(this);
+    #else
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, input);
+            break;
+          case 10: {
+            ProductId = input.ReadString();
+            break;
+          }
+          case 18: {
+            InstallArguments = input.ReadString();
+            break;
+          }
+          case 26: {
+            UpgradeArguments = input.ReadString();
+            break;
+          }
+        }
+      }
+    #endif
+    }
+
+    #if !GOOGLE_PROTOBUF_REFSTRUCT_COMPATIBILITY_MODE
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
+    [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            ProductId = input.ReadString();
+            break;
+          }
+          case 18: {
+            InstallArguments = input.ReadString();
+            break;
+          }
+          case 26: {
+            UpgradeArguments = input.ReadString();
+            break;
+          }
+        }
+      }
+    }
+    #endif
+
   }
   #endregion
 }

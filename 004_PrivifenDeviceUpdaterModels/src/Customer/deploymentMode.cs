@@ -15,6 +15,7 @@ public enum deploymentMode {
   [pbr::OriginalName("undefinedDeploymentMode")] UndefinedDeploymentMode = 0,
   [pbr::OriginalName("online")] Online = 1,
   [pbr::OriginalName("offline")] Offline = 2,
+  [pbr::OriginalName("unknown", PreferredAlias = false)] Unknown = 0,
 }
 #endregion
 

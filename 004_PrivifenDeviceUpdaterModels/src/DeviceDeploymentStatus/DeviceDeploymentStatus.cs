@@ -21,6 +21,17 @@ public enum DeviceDeploymentStatus {
   [pbr::OriginalName("failed")] Failed = 5,
   [pbr::OriginalName("skipped")] Skipped = 6,
   [pbr::OriginalName("executed")] Executed = 7,
+  [pbr::OriginalName("downloading", PreferredAlias = false)] Downloading = 2,
+  [pbr::OriginalName("alreadyComplete", PreferredAlias = false)] AlreadyComplete = 4,
+  [pbr::OriginalName("notStarted")] NotStarted = 8,
+  [pbr::OriginalName("pending", PreferredAlias = false)] Pending = 8,
+  [pbr::OriginalName("complete")] Complete = 9,
+  [pbr::OriginalName("downloadComplete", PreferredAlias = false)] DownloadComplete = 9,
+  [pbr::OriginalName("executing")] Executing = 10,
+  [pbr::OriginalName("deferring")] Deferring = 11,
+  [pbr::OriginalName("rebooting")] Rebooting = 12,
+  [pbr::OriginalName("cancelled")] Cancelled = 13,
+  [pbr::OriginalName("unzipping")] Unzipping = 14,
 }
 #endregion
 
