@@ -108,7 +108,7 @@ internal sealed class ServiceProxyConfig : IProxyConfig
             .WithTransformPathRemovePrefix(options.BaseRoute)
 
             // remove response headers we don't need
-            .WithTransformResponseHeaderRemove(HeaderNames.WWWAuthenticate, ResponseCondition.Default)
+            .WithTransformResponseHeaderRemove(HeaderNames.WWWAuthenticate, ResponseCondition.Always)
 
             // remove request headers we don't need
             .WithTransformRequestHeaderRemove(HeaderNames.Cookie);

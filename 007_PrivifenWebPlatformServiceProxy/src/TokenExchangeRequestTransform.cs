@@ -118,7 +118,7 @@ internal sealed class TokenExchangeRequestTransform(string proxyName) : RequestT
         var exchangeResult = await services.GetRequiredService<ITokenExchangeTokenManagementService>()
             .GetAccessTokenAsync(
                 _clientName,
-                tokenExchangeParameters: parameters,
+                requestParameters: parameters,
                 context.HttpContext.RequestAborted
             )
             .ConfigureAwait(false)

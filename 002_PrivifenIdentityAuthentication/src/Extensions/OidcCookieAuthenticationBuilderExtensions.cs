@@ -7,7 +7,6 @@ using Privifen.Identity.Authentication.Internal;
 using Privifen.Identity.Authentication.Internal.Claims;
 using Privifen.Identity.Authentication.Internal.Events;
 using Privifen.Identity.Authentication.Internal.Extensions;
-using Privifen.Identity.Authentication.Internal.Providers;
 using Privifen.Identity.Authentication.Internal.Validators;
 using Privifen.Identity.Authentication.Options;
 using Privifen.Identity.Communication.Authentication;

@@ -1,5 +1,5 @@
 using Privifen.Identity.AppRegistration.Abstractions;
-using Privifen.Identity.AppRegistration.Internal.Models;
+using Privifen.Identity.Communication.Internal;
 using Privifen.Identity.AppRegistration.Internal.SecretProviders;
 using Privifen.Identity.AppRegistration.Models;
 using Privifen.Identity.Communication.Authentication;

@@ -316,6 +316,7 @@ namespace Privifen.Identity.Communication.Authentication
             services.AddSingleton<CoreServicesInitializedMarker>();
 
             services.AddOpenIdConnectAccessTokenManagement();
+            services.AddHttpContextAccessor();
 
             // Needed for the UserTokenManagementService
             services.AddAuthentication();

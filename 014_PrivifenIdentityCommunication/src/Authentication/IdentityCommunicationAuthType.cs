@@ -9,5 +9,11 @@ public enum IdentityCommunicationAuthType
 
     Default,
 
-    App
+    App,
+
+    /// <summary>The signed-in user's token, exchanged for the resource; the same value as Default.</summary>
+    UserToken = Default,
+
+    /// <summary>The app's own client credentials token; the same value as App.</summary>
+    ClientCredentialsToken = App
 }

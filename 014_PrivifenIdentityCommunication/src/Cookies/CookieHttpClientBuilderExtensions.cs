@@ -64,9 +64,9 @@ public static class CookieHttpClientBuilderExtensions
     /// </summary>
     private static void ConfigureSocketsHttpHandler(SocketsHttpHandler socketsHttpHandler, IdentityCommunicationCookieOptions options, HttpMessageHandlerBuilder messageHandlerBuilder)
     {
-        // DisableCookieHandling turns cookie storage off altogether. Other behaviors keep it on,
+        // DisallowAll turns cookie storage off altogether. Other behaviors keep it on,
         // but only Filter adds the filtering handler.
-        socketsHttpHandler.UseCookies = options.FilteringBehavior != CookieFilteringBehavior.DisableCookieHandling;
+        socketsHttpHandler.UseCookies = options.FilteringBehavior != CookieFilteringBehavior.DisallowAll;
         if (socketsHttpHandler.UseCookies && options.FilteringBehavior is CookieFilteringBehavior.Filter)
         {
             // The container from options comes first, then the handler's own, then a new one.
@@ -90,7 +90,7 @@ public static class CookieHttpClientBuilderExtensions
     private static void ConfigureHttpClientHandler(HttpClientHandler httpClientHandler, IdentityCommunicationCookieOptions options, HttpMessageHandlerBuilder messageHandlerBuilder)
     {
         // Same rules as the SocketsHttpHandler variant above.
-        httpClientHandler.UseCookies = options.FilteringBehavior != CookieFilteringBehavior.DisableCookieHandling;
+        httpClientHandler.UseCookies = options.FilteringBehavior != CookieFilteringBehavior.DisallowAll;
         if (httpClientHandler.UseCookies && options.FilteringBehavior is CookieFilteringBehavior.Filter)
         {
             CookieContainer cookieContainer = options.CookieContainer ?? httpClientHandler.CookieContainer ?? new CookieContainer();

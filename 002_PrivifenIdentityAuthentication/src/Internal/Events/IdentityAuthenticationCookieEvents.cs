@@ -129,9 +129,9 @@ namespace Privifen.Identity.Authentication.Internal.Events
                 context.Principal.TryGetV1Subject(),
                 resource: oidcOptions.Resource,
                 subjectToken: v1UserToken.AccessToken,
-                actorToken: context.Principal.FindFirst("act")?.Value,
+                subjectActor: context.Principal.FindFirst("act")?.Value,
                 scope: string.Join(' ', "openid", "offline_access"),
-                subjectTokenType: TokenExchangeTokenTypeIdentifier.VersionUpgradeAccessToken,
+                requestedTokenType: TokenExchangeTokenTypeIdentifier.VersionUpgradeAccessToken,
                 clientId: oidcOptions.ClientId);
             // The exchange runs through the synchronizer, keyed on the V1 access token.
             var tokenRequestResult = await this.exchangeSync.SynchronizeAsync(

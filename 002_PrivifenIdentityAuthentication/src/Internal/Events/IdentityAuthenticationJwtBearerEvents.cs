@@ -115,9 +115,9 @@ namespace Privifen.Identity.Authentication.Internal.Events
                 jwtToken.Claims.TryGetV1Subject(),
                 resource: new ObdeniaResource(this.options.AppId).Value,
                 subjectToken: token,
-                actorToken: jwtToken.Claims.FirstOrDefault(c => c.Type == "act")?.Value,
+                subjectActor: jwtToken.Claims.FirstOrDefault(c => c.Type == "act")?.Value,
                 scope: "openid",
-                subjectTokenType: TokenExchangeTokenTypeIdentifier.VersionUpgradeAccessToken,
+                requestedTokenType: TokenExchangeTokenTypeIdentifier.VersionUpgradeAccessToken,
                 clientId: jwtToken.Claims.FirstOrDefault(c => c.Type == "client_id")?.Value ?? "fusion.client");
             var tokenRequestResult = await this.tokenExchangeTokenManagementService.GetAccessTokenAsync(
                     ClientName,

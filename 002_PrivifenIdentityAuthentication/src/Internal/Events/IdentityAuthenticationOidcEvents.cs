@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using Privifen.Identity.Authentication.Internal.Extensions;
 using Microsoft.AspNetCore.Authentication;
-using Microsoft.AspNetCore.Authentication.Internal;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Options;

@@ -1,4 +1,4 @@
-using Privifen.Identity.AppRegistration.Internal.Models;
+using Privifen.Identity.Communication.Internal;
 
 
 namespace Privifen.Identity.AppRegistration.Internal.SecretProviders;

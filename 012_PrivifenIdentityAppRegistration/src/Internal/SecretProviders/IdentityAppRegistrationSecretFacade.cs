@@ -1,5 +1,5 @@
 using Privifen.Identity.AppRegistration.Abstractions;
-using Privifen.Identity.AppRegistration.Internal.Models;
+using Privifen.Identity.Communication.Internal;
 using Microsoft.Extensions.Options;
 using System;
 using System.Threading;

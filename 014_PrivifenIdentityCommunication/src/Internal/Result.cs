@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 
-namespace Privifen.Identity.AppRegistration.Internal.Models;
+namespace Privifen.Identity.Communication.Internal;
 
 /// <summary>
 /// Create instances through Success or Fail so that Succeeded matches whichever member is set. The
