@@ -60,7 +60,7 @@ namespace Privifen.UpdaterClient.WebHost.Linux
                         // Resolved from the built service provider, so logging follows the bound
                         // ServiceLogging options rather than a hard-coded setup.
                         var serviceLogging = serviceProvider.GetRequiredService<IOptions<ServiceLogging>>().Value;
-                        loggerConfig.AddLoggerConfiguration(serviceLogging, environmentSettings.HostingMode);
+                        loggerConfig.AddLoggerConfiguration(serviceLogging, environmentSettings.HostingMode, OperatingSystem.IsWindows());
                     })
                     .UseWindowsService()
                     .Build();
@@ -82,7 +82,7 @@ namespace Privifen.UpdaterClient.WebHost.Linux
                         }
                     }
 
-                    var jsonSerializerOptions = new JsonSerializerOptions
+                    var jsonSerializerOptions = new JsonSerializerOptions(JsonSerializerOptions.Default)
                     {
                         WriteIndented = true,
                     };

@@ -59,8 +59,7 @@ namespace Privifen.UpdaterClient.WebHost.Linux
             services.AddFeatureManagement();
 
             services.ConfigureServiceOptions(this.configuration);
-            // Binds ServiceLocations with a platform-based offset, which adds to the shared
-            // options registered above.
+            // Binds ServiceLocations, which adds to the shared options registered above.
             services.ConfigureLinuxServiceOptions(this.configuration);
 
             services.ConfigureAuthentication(this.configuration);
@@ -146,6 +145,8 @@ namespace Privifen.UpdaterClient.WebHost.Linux
             services.AddControllers()
                 .AddNewtonsoftJson();
 
+            services.ConfigureServiceSwaggerDocumentation();
+
             // Keys are isolated by application name. Changing it, like changing the purpose string
             // above, leaves existing protected data unreadable.
             services.AddDataProtection()
@@ -163,6 +164,7 @@ namespace Privifen.UpdaterClient.WebHost.Linux
         {
             // Null when Spa:AngularCliUrl is not configured. The value is passed on unchanged.
             var angularCliUrl = this.configuration.GetValue<string>("Spa:AngularCliUrl");
+            app.UseSwagger();
             app.UseWebHostApplication(env, angularCliUrl);
         }
     }

@@ -8,6 +8,7 @@ namespace Privifen.UpdaterClient.WebHost.Common
     using Privifen.UpdaterClient.Services.CredentialServices;
     using Privifen.UpdaterClient.WebHost.Common.Exceptions;
 
+    using global::IdentityModel;
     using global::IdentityModel.Client;
 
     using Microsoft.Extensions.Caching.Memory;

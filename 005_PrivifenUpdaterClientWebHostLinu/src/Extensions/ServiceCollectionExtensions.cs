@@ -35,9 +35,9 @@ public static class ServiceCollectionExtensions
             throw new ArgumentNullException(nameof(services));
         }
 
-        // The platform-based offset makes ServiceLocations bind from the 'Linux' region of
-        // appsettings.json.
-        return services.ConfigureServiceOptions<ServiceLocations>(configuration, hasPlatformBasedOffset: true);
+        // ServiceLocations binds from its own section and is listed by --help beside the shared
+        // options registered above.
+        return services.ConfigureServiceOptions<ServiceLocations>(configuration, registerTypeWithHelpCommand: true);
     }
 
     /// <summary>

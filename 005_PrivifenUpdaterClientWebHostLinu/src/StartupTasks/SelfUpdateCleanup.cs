@@ -64,6 +64,8 @@ public class SelfUpdateCleanup : IStartupTask
                 process.OutputDataReceived += OutputDataHandler;
                 // The event handlers are attached before Start.
                 process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 // Cancelling the token ends the wait with an OperationCanceledException. The shell
                 // process is not stopped by that.
                 await process.WaitForExitAsync(cancellationToken);

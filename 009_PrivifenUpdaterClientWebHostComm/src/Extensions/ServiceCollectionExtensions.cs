@@ -21,6 +21,7 @@ using Privifen.WebPlatform.ServiceProxy;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace Privifen.UpdaterClient.WebHost.Common.Extensions
 {

@@ -154,7 +154,7 @@ namespace Privifen.UpdaterClient.Helpers
             // Every package must have both DownloadStatus and ExecuteStatus set here. Failed
             // counts as finished for both phases.
             return deploymentStatusInfo.Packages.All(p => !(p.DownloadStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Pending || p.DownloadStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Downloading)
-                                                          && !(p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Pending || p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Downloading || p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Deferring));
+                                                          && !(p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Pending || p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Executing || p.ExecuteStatus.DeviceDeploymentStatus == DeviceDeploymentStatus.Deferring));
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Privifen.UpdaterClient.Services.Permissions
         /// This never throws. Any failure, including cancellation, returns false with ExitCode -88
         /// and whatever output was read before the failure.
         /// </summary>
-        public async Task<(bool success, PermissionsServiceResponse response)> TryRunLocalPermissionExeGetResponseAsync(string arguments, CancellationToken cancellationToken, IDeploymentLogger? deploymentLogger)
+        public async Task<(bool successfullyRan, PermissionsServiceResponse? response)> TryRunLocalPermissionExeGetResponseAsync(string arguments, CancellationToken cancellationToken, IDeploymentLogger? deploymentLogger)
         {
             // These start empty so the failure response never carries null.
             var output = "";

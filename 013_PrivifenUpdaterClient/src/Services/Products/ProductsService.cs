@@ -33,14 +33,14 @@ namespace Privifen.UpdaterClient.Services.Products
         public async Task<IReadOnlyCollection<ProductUpdateInfo>> GetAvailableProductsAsync(string productId = "", CancellationToken cancellationToken = default)
         {
             var availablePackages = await serverService.GetAvailablePackagesAsync(productId, cancellationToken);
-            var installedPrograms = systemProgramsService.GetInstalledProgramInfos().ToList();
+            var installedPrograms = systemProgramsService.GetInstalledProgramInfos(null!).ToList();
             // OS info is needed first because the announcement lookup is local only on Windows.
             var osInfo = await oSInfoService.GetOsInfoAsync(cancellationToken);
 
             // The announcement client is not a service and therefore won't appear in the installed programs lists.
             // If the announcement client is installed, add it to the installedPrograms list
             var (isAnnouncementInstalled, announcementInstalledProgInfo) = await announcementService
-                .TryGetAnnouncementInstalledProgramInfoAsync(isLocal: osInfo.Platform == "Windows", cancellationToken);
+                .TryGetAnnouncementInstalledProgramInfoAsync(warnOnPermissionsError: osInfo.Platform == "Windows", cancellationToken, null!);
             // The entry is added only when the flag is true and the info is non-null.
             if (isAnnouncementInstalled && announcementInstalledProgInfo != null)
                 installedPrograms.Add(announcementInstalledProgInfo);

@@ -7,7 +7,6 @@ using Privifen.UpdaterClient.Services.Download;
 using Privifen.UpdaterClient.Services.LocalSystem.OSInfoServices;
 using Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices;
 using Privifen.UpdaterClient.Services.Package;
-using Privifen.UpdaterClient.Worker.Executors.Abstractions;
 using Privifen.UpdaterClient.Worker.Logging;
 
 namespace Privifen.UpdaterClient.Worker.Executors;
@@ -177,7 +176,10 @@ public class DownloadExecutor : BaseExecutor, IExecutor
                     deploymentInfo.Packages.FirstOrDefault(p => p.PackageId == package.PackageId) ??
                     throw new Exception($"Unexpected package detected in {nameof(deploymentStatusInfo)} [{package.PackageId}] - id not found in local {nameof(deploymentInfo)}.");
 
-                await downloadService.DownloadPackageAsync(deploymentPackage, linkedCancellationToken.Token);
+                if (!await downloadService.DownloadPackageAsync(deploymentPackage, linkedCancellationToken.Token))
+                {
+                    throw new Exception($"Package [{package.PackageName}] failed download verification.");
+                }
 
                 DeploymentStatusHelper.UpdatePackageDownloadStatus(deploymentLogger, deploymentStatusInfo, package.PackageId, package.PackageName, DeviceDeploymentStatus.Complete, string.Empty);
                 await deploymentDataService.SetDeploymentStatusAsync(deploymentStatusInfo, cancellationToken);

@@ -33,7 +33,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.HardwareInfoServices.Linux
 			var architectureResult = await commandLineService.RunCommandAsync(
 				command: "dpkg --print-architecture",
 				cancellationToken,
-				throwExceptionOnFailure: true);
+				throwOnNonZeroExitCode: true);
 
 			// dpkg prints the Debian architecture name, such as "amd64" or "arm64", followed by a
 			// newline that Trim removes. These names differ from the "x64"/"x86" reported on

@@ -47,17 +47,17 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.OSInfoServices.Linux
 		{
 			OSInfo osInfo = new OSInfo();
 
-			// Both commands run with throwExceptionOnFailure: true, one after the other, before
+			// Both commands run with throwOnNonZeroExitCode: true, one after the other, before
 			// any output is parsed.
 			var hostnamectlResponse = await commandLineService.RunCommandAsync(
 				command: "hostnamectl",
 				cancellationToken,
-				throwExceptionOnFailure: true);
+				throwOnNonZeroExitCode: true);
 
 			var getOsReleaseResult = await commandLineService.RunCommandAsync(
 				command: "cat /etc/os-release",
 				cancellationToken,
-				throwExceptionOnFailure: true);
+				throwOnNonZeroExitCode: true);
 
 			/*
 				Sample `hostnamectl` response

@@ -37,7 +37,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.ServiceStateServices.Linux
 			var result = await commandLineService.RunCommandAsync(
 					command: "systemctl list-units --type=service --all",
 					cancellationToken,
-					throwExceptionOnFailure: true);
+					throwOnNonZeroExitCode: true);
 
 			return ParseSystemCtlListUnitsResponse(result.StandardOutput);
 		}

@@ -1,0 +1,6 @@
+namespace Privifen.ServicePlatform.Hosting.Environment;
+
+public interface IWebHostEnvironmentSettings
+{
+    public HostingMode HostingMode { get; }
+}
