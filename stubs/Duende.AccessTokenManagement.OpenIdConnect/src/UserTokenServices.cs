@@ -138,14 +138,14 @@ internal class UserTokenEndpointService(
     {
         OpenIdConnectOptions oidc = oidcOptionsMonitor.Get(options.Value.ChallengeScheme);
         var configuration = await oidc.ConfigurationManager!.GetConfigurationAsync(cancellationToken).ConfigureAwait(false);
-        if (!configuration.AdditionalData.TryGetValue("revocation_endpoint", out object? endpoint) || endpoint is null)
+        if (configuration.RevocationEndpoint is not { Length: > 0 } endpoint)
         {
             return;
         }
 
         TokenRevocationResponse response = await oidc.Backchannel.RevokeTokenAsync(new TokenRevocationRequest
         {
-            Address = endpoint.ToString(),
+            Address = endpoint,
             ClientId = oidc.ClientId!,
             ClientSecret = oidc.ClientSecret,
             ClientCredentialStyle = ClientCredentialStyle.PostBody,
@@ -173,7 +173,7 @@ internal static class UserTokenStore
             AccessToken = properties.GetTokenValue("access_token"),
             AccessTokenType = properties.GetTokenValue("token_type"),
             RefreshToken = properties.GetTokenValue("refresh_token"),
-            Expiration = parsed ? expiration : DateTimeOffset.MinValue,
+            Expiration = parsed ? expiration : DateTimeOffset.MaxValue,
         };
     }
 

@@ -1,0 +1,24 @@
+// Stands in for the outside servers the program talks to, on 127.0.0.1 only, over HTTPS with
+// certificates from one certificate authority made for the run (Certificates.cs). Each server
+// listens on its own port and maps its endpoints for that port only:
+//   8812  the identity server (Identity/)
+using System.Net;
+using Privifen.ServicePlatform.Utility.FileSystem;
+using StandInServers;
+using StandInServers.Identity;
+
+string dataFolder = Path.Combine(ServicePaths.PrivifenProgramDataFolderPath, "StandInServers");
+(var authority, var serverCertificate) = Certificates.LoadOrCreate(dataFolder);
+Certificates.InstallAuthority(authority, ServicePaths.PrivifenProgramDataFolderPath);
+
+var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.ConfigureKestrel(kestrel =>
+{
+    kestrel.Listen(IPAddress.Loopback, 8812, listen => listen.UseHttps(serverCertificate));
+});
+builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+builder.Services.AddIdentityStandIn(dataFolder);
+
+var app = builder.Build();
+app.MapIdentityStandIn().RequireHost("*:8812");
+app.Run();
