@@ -9,6 +9,7 @@ using Privifen.DeviceUpdater.Models.DeviceDeploymentStatus;
 
 namespace Privifen.Tests;
 
+[Collection(UpdaterClientMachineCollection.Name)]
 public class UpdaterClientApiTests
 {
     private static StringContent Json(object value) => new(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");

@@ -12,14 +12,14 @@ using Privifen.UpdaterClient.WebHost.Linux;
 namespace Privifen.Tests;
 
 /// <summary>
-/// The updater client as Program joins it (its Startup on a test server), with its files in memory
-/// and, unless a test starts them, without its workers.
+/// The updater client as Program joins it (its Startup on a test server): with its files in memory
+/// and without its workers, or, given no file system, on this machine's files with its workers.
 /// </summary>
 public static class UpdaterClientHost
 {
     public const string ConfigPath = "/var/lib/updaterclient/config.json";
 
-    public static async Task<IHost> StartAsync(MockFileSystem fileSystem, Dictionary<string, string?>? settings = null, Action<IServiceCollection>? services = null)
+    public static async Task<IHost> StartAsync(MockFileSystem? fileSystem, Dictionary<string, string?>? settings = null, Action<IServiceCollection>? services = null)
     {
         return await new HostBuilder()
             .ConfigureWebHost(web => web
@@ -32,9 +32,13 @@ public static class UpdaterClientHost
                 .UseStartup<Startup>()
                 .ConfigureTestServices(s =>
                 {
-                    s.AddSingleton<IFileSystem>(fileSystem);
-                    foreach (var lifeCycle in s.Where(d => d.ImplementationType == typeof(UpdaterClientLifeCycle)).ToList())
-                        s.Remove(lifeCycle);
+                    if (fileSystem is not null)
+                    {
+                        s.AddSingleton<IFileSystem>(fileSystem);
+                        foreach (var lifeCycle in s.Where(d => d.ImplementationType == typeof(UpdaterClientLifeCycle)).ToList())
+                            s.Remove(lifeCycle);
+                    }
+
                     services?.Invoke(s);
                 }))
             .StartAsync();

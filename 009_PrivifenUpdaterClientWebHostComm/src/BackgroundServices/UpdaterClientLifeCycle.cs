@@ -45,6 +45,6 @@ public class UpdaterClientLifeCycle : BackgroundService
         await startupTaskContext.WaitForCompletion().ConfigureAwait(false);
 
         logger.LogInformation("Starting workers...");
-        await Task.WhenAny(workers.Select(worker => worker.ExecuteAsync(cancellationToken)).ToArray()).ConfigureAwait(false);
+        await Task.WhenAll(workers.Select(worker => worker.ExecuteAsync(cancellationToken)).ToArray()).ConfigureAwait(false);
     }
 }

@@ -90,7 +90,7 @@ public sealed class TokenIssuer
     /// <summary>
     /// The request's Bearer token, validated as above.
     /// </summary>
-    public Task<JsonWebToken?> ValidateBearerAsync(HttpRequest request, string audience)
+    public Task<JsonWebToken?> ValidateBearerAsync(HttpRequest request, string? audience = null)
         => AuthenticationHeaderValue.TryParse(request.Headers.Authorization, out AuthenticationHeaderValue? header) && header.Scheme == "Bearer"
             ? ValidateAsync(header.Parameter, audience)
             : Task.FromResult<JsonWebToken?>(null);

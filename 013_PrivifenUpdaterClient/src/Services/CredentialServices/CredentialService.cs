@@ -27,6 +27,10 @@ namespace Privifen.UpdaterClient.Services.CredentialServices
         /// </summary>
         private const int MachinePasswordStrength = 10;
 
+        // Requests made at once on first start would otherwise each make and save a password of
+        // their own, and the server keeps only the first it sees.
+        private static readonly SemaphoreSlim semaphore = new(1);
+
         private readonly ILogger<CredentialService> logger;
         private readonly Config.IConfigService configService;
         private readonly System.IO.Abstractions.IFileSystem fileSystem;
@@ -54,13 +58,22 @@ namespace Privifen.UpdaterClient.Services.CredentialServices
         {
             var config = await this.configService.GetOrCreateConfigAsync(cancellationToken);
             var userName = config.ClientId;
-            var machineConfig = await this.GetMachineConfigAsync(cancellationToken);
-
-            if (machineConfig is null)
+            MachineConfig? machineConfig;
+            await semaphore.WaitAsync(cancellationToken);
+            try
             {
-                machineConfig = await this.SaveMachineConfigAsync(cancellationToken);
+                machineConfig = await this.GetMachineConfigAsync(cancellationToken);
 
-                this.logger.LogInformation($"Saved machine config for id [{userName}].");
+                if (machineConfig is null)
+                {
+                    machineConfig = await this.SaveMachineConfigAsync(cancellationToken);
+
+                    this.logger.LogInformation($"Saved machine config for id [{userName}].");
+                }
+            }
+            finally
+            {
+                semaphore.Release();
             }
 
             var password = await this.DecryptPassword(machineConfig, cancellationToken);
