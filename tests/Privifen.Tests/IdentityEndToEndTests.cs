@@ -1,6 +1,5 @@
 using System.Net;
 using System.Security.Claims;
-using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -108,33 +107,36 @@ public class IdentityEndToEndTests(IdentityStandInFixture standIn)
     }
 
     [Fact]
-    public async Task Cookie_flow_signs_the_user_in_by_code_and_out_at_the_identity_server()
+    public async Task Cookie_flow_signs_the_user_in_by_code_refreshes_the_token_and_signs_out_at_the_identity_server()
     {
-        await using var app = await standIn.StartAppAsync(b =>
+        await using var app = await standIn.StartCookieAppAsync(a =>
         {
-            b.Services.AddObdeniaAuthentication((o, _) => { o.AppId = AppId; o.AppSecret = AppSecret; })
-                .AddObdeniaOidcCookie("oidc", "cookie", "Bearer", (o, _) => { o.Cookie.SessionCookieName = "session"; o.Cookie.SessionCookiePath = "/"; })
-                .AddObdeniaJwtBearer("Bearer");
-            b.Services.AddAuthorization();
-        }, a =>
-        {
-            a.MapGet("/who", (ClaimsPrincipal user) => user.FindFirstValue("name")).RequireAuthorization();
             a.MapGet("/sign-out", async (HttpContext c) => { await c.SignOutAsync("cookie"); await c.SignOutAsync("oidc"); });
+            // Makes the session's access token one at its expiry.
+            a.MapGet("/expire", async (HttpContext c) =>
+            {
+                var session = await c.AuthenticateAsync("cookie");
+                session.Properties!.UpdateTokenValue("expires_at", DateTimeOffset.UtcNow.ToString("o"));
+                await c.SignInAsync("cookie", session.Principal!, session.Properties);
+            });
+            a.MapGet("/expires-at", Task<string?> (HttpContext c) => c.GetTokenAsync("expires_at")).RequireAuthorization();
         });
         var browser = new IdentityBrowser(app.GetTestClient());
         using HttpClient identityServer = standIn.Client();
 
-        var challenge = await browser.SendAsync(HttpMethod.Get, "/who");
-        string form = await identityServer.GetStringAsync(challenge.Headers.Location);
-        var fields = Regex.Matches(form, "name=\"(\\w+)\" value=\"([^\"]*)\"").ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
-        await browser.SendAsync(HttpMethod.Post, "/signin-oidc", new FormUrlEncodedContent(fields));
+        string refreshToken = await standIn.SignInAsync(browser);
 
         Assert.Equal("Stand-in User", await (await browser.SendAsync(HttpMethod.Get, "/who")).Content.ReadAsStringAsync());
+
+        await browser.SendAsync(HttpMethod.Get, "/expire");
+        var expiresAt = DateTimeOffset.Parse(await (await browser.SendAsync(HttpMethod.Get, "/expires-at")).Content.ReadAsStringAsync());
+
+        Assert.True(expiresAt > DateTimeOffset.UtcNow.AddMinutes(30), $"not refreshed: expires at {expiresAt:o}");
 
         var signOut = await browser.SendAsync(HttpMethod.Get, "/sign-out");
         var back = await identityServer.GetAsync(signOut.Headers.Location);
 
         Assert.StartsWith("http://localhost/signout-callback-oidc?state=", back.Headers.Location!.ToString());
-        Assert.DoesNotContain(standIn.Store.RefreshTokens.Values, g => g.ClientId == AppId);
+        Assert.False(standIn.Store.RefreshTokens.ContainsKey(refreshToken));
     }
 }

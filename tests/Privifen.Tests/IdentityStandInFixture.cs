@@ -1,5 +1,7 @@
 using System.Net;
+using System.Security.Claims;
 using System.Security.Cryptography.X509Certificates;
+using System.Text.RegularExpressions;
 using IdentityModel.Client;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -8,16 +10,19 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Privifen.Fusion;
+using Privifen.Identity.Authentication.Extensions;
 using Privifen.Identity.Communication.Certificates;
 using StandInServers;
+using StandInServers.Fusion;
 using StandInServers.Identity;
 
 namespace Privifen.Tests;
 
 /// <summary>
-/// The identity stand-in on Kestrel at a free 127.0.0.1 port, with its own certificate authority,
-/// which the libraries trust as the Fusion certificate authority. That authority is process-wide,
-/// so the tests using it run one at a time after the parallel ones.
+/// The identity stand-in, and the Fusion stand-in beside it, on Kestrel at a free 127.0.0.1 port,
+/// with its own certificate authority, which the libraries trust as the Fusion certificate
+/// authority. That authority is process-wide, so the tests using it run one at a time after the
+/// parallel ones.
 /// </summary>
 public sealed class IdentityStandInFixture : IAsyncLifetime
 {
@@ -42,6 +47,7 @@ public sealed class IdentityStandInFixture : IAsyncLifetime
         builder.Services.AddIdentityStandIn(folder);
         server = builder.Build();
         server.MapIdentityStandIn();
+        server.MapFusionStandIn(authority);
         await server.StartAsync();
         Authority = server.Urls.Single() + "/";
         Store.Clients[AppId] = AppSecret;
@@ -72,12 +78,48 @@ public sealed class IdentityStandInFixture : IAsyncLifetime
         {
             ["ServiceLocations:IdentityServerBaseUri"] = Authority,
             ["ServiceLocations:LocalIdentityServerBaseUri"] = Authority,
+            ["ServiceLocations:FusionBaseUri"] = Authority,
         });
         configure(builder);
         WebApplication app = builder.Build();
         map(app);
         await app.StartAsync();
         return app;
+    }
+
+    /// <summary>
+    /// Starts an app signing browsers in by the cookie flow, <paramref name="extend"/> adding to its
+    /// authentication; /who answers with the user's name.
+    /// </summary>
+    public Task<WebApplication> StartCookieAppAsync(Action<WebApplication> map, Action<IIdentityAuthenticationBuilder>? extend = null)
+        => StartAppAsync(b =>
+        {
+            var authentication = b.Services.AddObdeniaAuthentication((o, _) => { o.AppId = AppId; o.AppSecret = AppSecret; })
+                .AddObdeniaOidcCookie("oidc", "cookie", "Bearer", (o, _) => { o.Cookie.SessionCookieName = "session"; o.Cookie.SessionCookiePath = "/"; })
+                .AddObdeniaJwtBearer("Bearer");
+            extend?.Invoke(authentication);
+            b.Services.AddAuthorization();
+        }, a =>
+        {
+            a.MapGet("/who", (ClaimsPrincipal user) => user.FindFirstValue("name")).RequireAuthorization();
+            map(a);
+        });
+
+    /// <summary>
+    /// Signs the browser in: the app's challenge, the stand-in's authorize form and the form posted
+    /// back; <paramref name="user"/> may change the user's claims before the code is redeemed.
+    /// Returns the refresh token the session got.
+    /// </summary>
+    public async Task<string> SignInAsync(IdentityBrowser browser, Action<Dictionary<string, object>>? user = null)
+    {
+        using HttpClient identityServer = Client();
+        var before = Store.RefreshTokens.Keys.ToHashSet();
+        var challenge = await browser.SendAsync(HttpMethod.Get, "/who");
+        string form = await identityServer.GetStringAsync(challenge.Headers.Location);
+        var fields = Regex.Matches(form, "name=\"(\\w+)\" value=\"([^\"]*)\"").ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+        user?.Invoke(Store.Codes[fields["code"]].Claims);
+        await browser.SendAsync(HttpMethod.Post, "/signin-oidc", new FormUrlEncodedContent(fields));
+        return Store.RefreshTokens.Keys.Single(token => !before.Contains(token));
     }
 
     /// <summary>A version 2 token of the test app for itself.</summary>

@@ -29,7 +29,12 @@ internal class TokenValidator : ITokenValidator
     public async Task<TokenValidationResult> ValidateTokenAsync(string token, OpenIdConnectOptions options, CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
-        return await JsonWebTokenHandler.ValidateTokenAsync(token, options.TokenValidationParameters).ConfigureAwait(false);
+        // The token is an access token for the scheme's resource, signed with the authority's
+        // keys, which the configuration manager supplies as it does for V1 tokens.
+        var validationParams = options.TokenValidationParameters.Clone();
+        validationParams.ValidAudience = options.Resource;
+        validationParams.ConfigurationManager ??= options.ConfigurationManager as BaseConfigurationManager;
+        return await JsonWebTokenHandler.ValidateTokenAsync(token, validationParams).ConfigureAwait(false);
     }
 
     private static async Task<TokenValidationParameters> SetupV1TokenValidationParametersAsync(JwtBearerOptions jwtBearerOptions, CancellationToken cancellationToken)
