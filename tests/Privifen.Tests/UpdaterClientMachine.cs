@@ -52,9 +52,9 @@ public sealed class UpdaterClientMachine : IAsyncDisposable
     {
         foreach (var leftover in new[] { "deployment", "packages" }.Select(d => Path.Combine(Data, d)).Where(Directory.Exists))
             Directory.Delete(leftover, true);
+        Directory.CreateDirectory(Data);
         File.Delete(Path.Combine(Data, "machineConfig.json"));
         var deviceId = Guid.NewGuid();
-        Directory.CreateDirectory(Data);
         await File.WriteAllTextAsync(UpdaterClientHost.ConfigPath, $"{{\"ClientId\":\"{deviceId}\",\"DeviceUpdaterServiceUri\":\"https://127.0.0.1:8810/\"}}");
 
         var standInData = Directory.CreateTempSubdirectory().FullName;
