@@ -96,14 +96,26 @@ public class UpdaterClientServerTests
         queued["DownloadAtUtc"] = queued["ExecuteAtUtc"] = JObject.FromObject(new { Seconds = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds(), Nanos = 0 });
         File.WriteAllText(machine.QueuedDeployment, queued.ToString());
         var api = machine.Api();
+        try
+        {
+            (await api.PostAsync("api/v1/deployment/updates", null)).EnsureSuccessStatusCode();
+            var local = JObject.Parse(await api.GetStringAsync("api/v1/deployment/info"));
+            await UpdaterClientMachine.UntilAsync(() => api.GetAsync("api/v1/deployment/status").Result.StatusCode == HttpStatusCode.OK);
+            File.Delete(machine.QueuedDeployment);
+            await UpdaterClientMachine.UntilAsync(() => api.GetAsync("api/v1/deployment/info").Result.StatusCode == HttpStatusCode.NoContent);
 
-        (await api.PostAsync("api/v1/deployment/updates", null)).EnsureSuccessStatusCode();
-        var local = JObject.Parse(await api.GetStringAsync("api/v1/deployment/info"));
-        File.Delete(machine.QueuedDeployment);
-        await UpdaterClientMachine.UntilAsync(() => api.GetAsync("api/v1/deployment/info").Result.StatusCode == HttpStatusCode.NoContent);
+            // A deployment queued after the withdrawal is carried out to the end.
+            (await api.PostAsync("api/v1/deployment", null)).EnsureSuccessStatusCode();
+            await UpdaterClientMachine.UntilAsync(() => !File.Exists(machine.QueuedDeployment));
 
-        Assert.Equal((string?)queued["DeviceDeploymentId"], (string?)local["deviceDeploymentId"]);
-        Assert.Contains(machine.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath.EndsWith("status/deployment"));
+            Assert.Equal((string?)queued["DeviceDeploymentId"], (string?)local["deviceDeploymentId"]);
+            Assert.Contains(machine.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath.EndsWith("status/deployment"));
+            Assert.Contains("install ok installed", UpdaterClientMachine.Run("dpkg", "-s", "privifen-test-later"));
+        }
+        finally
+        {
+            UpdaterClientMachine.Run("dpkg", "-r", "privifen-test-later");
+        }
     }
 
     [Fact]

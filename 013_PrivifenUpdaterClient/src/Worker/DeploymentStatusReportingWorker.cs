@@ -10,7 +10,7 @@ namespace Privifen.UpdaterClient.Worker;
 
 /// <summary>
 /// Repeatedly posts the stored deployment status and log to the server. Local deployment info is
-/// cleared when the status is complete or the server answers 404.
+/// cleared when the status is complete; on a 404 the status and log are cleared with it.
 /// </summary>
 public class DeploymentStatusReportingWorker(ILogger<DeploymentStatusReportingWorker> logger,
     IDeploymentDataService deploymentDataService,
@@ -61,10 +61,12 @@ public class DeploymentStatusReportingWorker(ILogger<DeploymentStatusReportingWo
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
-                // A 404 clears only the deployment info. The status and log are left in place.
+                // A 404 means the deployment was withdrawn: its info, status and log are all cleared.
                 logger.LogDebug("Cleaning up local deployment data because the deployment was removed on server-side");
 
                 await deploymentDataService.SetDeploymentInfoAsync(null, stoppingToken);
+                await deploymentDataService.SetDeploymentStatusAsync(null, stoppingToken);
+                await deploymentDataService.SetDeploymentLogAsync(string.Empty, stoppingToken);
             }
             catch (HttpRequestException ex)
             {
