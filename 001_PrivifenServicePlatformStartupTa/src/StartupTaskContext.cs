@@ -56,8 +56,8 @@ internal class StartupTaskContext : IStartupTaskContext
 
         try
         {
-            // Failures are logged, not rethrown. The returned task completes successfully even
-            // when a startup task failed or was cancelled.
+            // Failures are logged and rethrown, so the returned task fails when a startup task
+            // failed or was cancelled.
             await whenAllTask.ConfigureAwait(false);
         }
         catch (Exception ex)
@@ -69,6 +69,7 @@ internal class StartupTaskContext : IStartupTaskContext
                 logger.LogError(whenAllTask.Exception, "Startup tasks threw exceptions.");
             else
                 logger.LogError(ex, "Startup tasks threw exceptions.");
+            throw;
         }
     }
 }

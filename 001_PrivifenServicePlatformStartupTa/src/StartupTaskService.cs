@@ -40,7 +40,7 @@ internal class StartupTaskService<T> : BackgroundService, IStartupTaskService wh
     {
         // we create a new task here to guarantee asynchrony
         // for this task even if the inner task completes synchronously
-        return Task.Run(() => ExecuteAsyncCore(stoppingToken), stoppingToken);
+        return Task.Run(() => ExecuteAsyncCore(stoppingToken));
     }
 
     /// <summary>

@@ -317,7 +317,7 @@ public static class HttpClientSyndicationExtensions
     /// <returns>A task object representing the asynchronous operation.</returns>
     /// <exception cref="ArgumentNullException"><paramref name="httpClient"/> is <c>null</c>.</exception>
     /// <exception cref="ArgumentNullException"><paramref name="requestUri"/> is <c>null</c>.</exception>
-    public static Task<SyndicationItem?> GetFromSyndicationItemPossiblyMissingAsync(
+    public static async Task<SyndicationItem?> GetFromSyndicationItemPossiblyMissingAsync(
         this HttpClient httpClient,
         string requestUri,
         CancellationToken cancellationToken = default)
@@ -327,7 +327,9 @@ public static class HttpClientSyndicationExtensions
 
         using var requestMessage = new HttpRequestMessage(HttpMethod.Get, requestUri);
 
-        return httpClient.SendFromSyndicationItemPossiblyMissingAsync(requestMessage, cancellationToken);
+        return await httpClient
+            .SendFromSyndicationItemPossiblyMissingAsync(requestMessage, cancellationToken)
+            .ConfigureAwait(false);
     }
 
     /// <summary>
@@ -339,7 +341,7 @@ public static class HttpClientSyndicationExtensions
     /// <returns>A task object representing the asynchronous operation.</returns>
     /// <exception cref="ArgumentNullException"><paramref name="httpClient"/> is <c>null</c>.</exception>
     /// <exception cref="ArgumentNullException"><paramref name="requestUri"/> is <c>null</c>.</exception>
-    public static Task<SyndicationItem?> GetFromSyndicationItemPossiblyMissingAsync(
+    public static async Task<SyndicationItem?> GetFromSyndicationItemPossiblyMissingAsync(
         this HttpClient httpClient,
         Uri requestUri,
         CancellationToken cancellationToken = default)
@@ -349,7 +351,9 @@ public static class HttpClientSyndicationExtensions
 
         using var requestMessage = new HttpRequestMessage(HttpMethod.Get, requestUri);
 
-        return httpClient.SendFromSyndicationItemPossiblyMissingAsync(requestMessage, cancellationToken);
+        return await httpClient
+            .SendFromSyndicationItemPossiblyMissingAsync(requestMessage, cancellationToken)
+            .ConfigureAwait(false);
     }
 
     /// <summary>

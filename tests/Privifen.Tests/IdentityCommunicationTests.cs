@@ -3,6 +3,7 @@ using System.Net.Security;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using Duende.AccessTokenManagement;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
@@ -65,11 +66,14 @@ public class IdentityCommunicationTests
         });
         communication.AddObdeniaHttpClient("plain", (_, _) => { });
         Route(communication.Services, handler, "api", "plain", BackChannel);
-        var factory = communication.Services.BuildServiceProvider().GetRequiredService<IHttpClientFactory>();
+        var sp = communication.Services.BuildServiceProvider();
+        var factory = sp.GetRequiredService<IHttpClientFactory>();
 
         await factory.CreateClient("api").GetAsync("https://api.test/a");
         await factory.CreateClient("api").GetAsync("https://api.test/b");
         await factory.CreateClient("plain").GetAsync("https://api.test/c");
+        // A token service resolved anew still finds the cached token.
+        Assert.Equal("cc-token", (await sp.GetRequiredService<IClientCredentialsTokenManagementService>().GetAccessTokenAsync("api", new TokenRequestParameters { Resource = "urn:obdenia:app:api" })).AccessToken);
 
         var form = Assert.Single(forms);
         Assert.Contains("grant_type=client_credentials", form);

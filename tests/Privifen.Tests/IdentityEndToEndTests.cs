@@ -1,6 +1,7 @@
 using System.Net;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -36,6 +37,20 @@ public class IdentityEndToEndTests(IdentityStandInFixture standIn)
         Assert.True(result.Succeeded, result.Error?.Message);
         Assert.Equal("registered-app", result.Value.NameIdentifier);
         Assert.True(standIn.Store.Authenticates("registered-app", "registered-secret"));
+
+        // A blank registration secret is a failed result, not an exception.
+        await using var blank = await standIn.StartAppAsync(b => b.Services.AddIdentityApplicationRegistration((o, _) => o.App = new() { NameIdentifier = "blank-app", Secret = "s", DisplayName = "Blank", Description = "By a test.", PrimaryBaseUri = "https://blank.test/", UserId = Guid.NewGuid() }), _ => { });
+        Assert.IsType<InvalidOperationException>((await blank.Services.GetRequiredService<IIdentityAppRegistrant>().RegisterAsync(CancellationToken.None)).Error);
+    }
+
+    /// <summary>A caller's events that take the token from the query when the request has none.</summary>
+    public sealed class QueryTokenEvents : JwtBearerEvents
+    {
+        public override Task MessageReceived(MessageReceivedContext context)
+        {
+            context.Token ??= context.Request.Query["access_token"];
+            return Task.CompletedTask;
+        }
     }
 
     [Fact]
@@ -43,7 +58,8 @@ public class IdentityEndToEndTests(IdentityStandInFixture standIn)
     {
         await using var app = await standIn.StartAppAsync(b =>
         {
-            b.Services.AddObdeniaAuthentication((o, _) => { o.AppId = AppId; o.AppSecret = AppSecret; }).AddObdeniaJwtBearer("Bearer");
+            b.Services.AddSingleton<QueryTokenEvents>();
+            b.Services.AddObdeniaAuthentication((o, _) => { o.AppId = AppId; o.AppSecret = AppSecret; }).AddObdeniaJwtBearer("Bearer", (o, _) => o.EventsType = typeof(QueryTokenEvents));
             b.Services.AddAuthorization();
         }, a => a.MapGet("/who", (ClaimsPrincipal user) => $"{user.FindFirstValue("sub") ?? user.FindFirstValue("client_sub")} {user.FindFirstValue("ver")}").RequireAuthorization());
         var client = app.GetTestClient();
@@ -56,6 +72,9 @@ public class IdentityEndToEndTests(IdentityStandInFixture standIn)
 
         Assert.Equal($"{IdentityStore.SubjectOf(AppId)} 2.0", await Who(await standIn.AppTokenAsync()));
         Assert.Equal($"{IdentityStore.SubjectOf(Device)} 2.0", await Who(await standIn.DeviceTokenAsync()));
+        // Without a bearer header, the caller's events still get the request and find its token.
+        var fromQuery = await client.GetAsync("/who?access_token=" + await standIn.AppTokenAsync());
+        Assert.Equal($"{IdentityStore.SubjectOf(AppId)} 2.0", await fromQuery.EnsureSuccessStatusCode().Content.ReadAsStringAsync());
     }
 
     [Fact]

@@ -50,35 +50,43 @@ public class StartupTasksTests
         public Task RunAsync(CancellationToken stoppingToken) => Task.CompletedTask;
     }
 
-    private static async Task<(IHost Host, Journal Journal)> StartAsync(Action<IServiceCollection> configure)
+    private static async Task<(IHost Host, Journal Journal, Task Completion)> StartAsync(Action<IServiceCollection> configure)
     {
         var journal = new Journal();
         var host = new HostBuilder()
             .ConfigureServices(services => { services.AddSingleton(journal); configure(services); })
             .Build();
         await host.StartAsync();
-        await host.Services.GetRequiredService<IStartupTaskContext>().WaitForCompletion().WaitAsync(TimeSpan.FromSeconds(20));
-        return (host, journal);
+        var completion = host.Services.GetRequiredService<IStartupTaskContext>().WaitForCompletion().WaitAsync(TimeSpan.FromSeconds(20));
+        await Task.WhenAny(completion);
+        return (host, journal, completion);
     }
 
     [Fact]
     public async Task Queue_runs_its_tasks_in_order_and_a_failing_task_ends_it()
     {
-        var (host, journal) = await StartAsync(s => s.AddStartupTaskQueue().EnqueueTask<First>().EnqueueTask<Failing>().EnqueueTask<Last>());
+        var (host, journal, completion) = await StartAsync(s => s.AddStartupTaskQueue().EnqueueTask<First>().EnqueueTask<Failing>().EnqueueTask<Last>());
         using (host)
+        {
             Assert.Equal(new[] { "first", "failing" }, journal.Entries);
+            // Whoever waits for the startup tasks learns of the failure.
+            Assert.Contains("boom", (await Assert.ThrowsAnyAsync<Exception>(() => completion)).Message);
+        }
     }
 
     [Fact]
     public async Task Two_queues_run_side_by_side_and_completion_waits_for_both()
     {
-        var (host, journal) = await StartAsync(s =>
+        var (host, journal, completion) = await StartAsync(s =>
         {
             s.AddStartupTaskQueue().EnqueueTask<WaitsForOtherQueue>();
             s.AddStartupTaskQueue().EnqueueTask<SignalsOtherQueue>();
         });
         using (host)
+        {
+            await completion;
             Assert.Equal(new[] { "signalled", "waited" }, journal.Entries);
+        }
     }
 
     [Fact]

@@ -60,6 +60,7 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
 
             switch (hostingMode)
             {
+                case HostingMode.WindowsService:
                 case HostingMode.Cli:
                     loggerConfiguration
                         .ConfigureFileLogging(loggingOptions, isWindows)

@@ -330,13 +330,13 @@ namespace Privifen.Identity.Communication.Authentication
                 });
 
             // Register a distributed cache
-            services.Replace(ServiceDescriptor.Transient<IClientCredentialsTokenCache>(sp => new DistributedClientCredentialsTokenCache(
+            services.Replace(ServiceDescriptor.Singleton<IClientCredentialsTokenCache>(sp => new DistributedClientCredentialsTokenCache(
                 new MemoryDistributedCache(sp.GetRequiredService<IOptions<MemoryDistributedCacheOptions>>(), sp.GetRequiredService<ILoggerFactory>()),
                 sp.GetRequiredService<IOptions<ClientCredentialsTokenManagementOptions>>(),
                 sp.GetRequiredService<ILogger<DistributedClientCredentialsTokenCache>>())));
             // Replace swaps whatever is registered for the type at this point, so these calls must
             // follow AddOpenIdConnectAccessTokenManagement.
-            services.Replace(ServiceDescriptor.Transient<IDPoPNonceStore>(sp => new DistributedDPoPNonceStore(
+            services.Replace(ServiceDescriptor.Singleton<IDPoPNonceStore>(sp => new DistributedDPoPNonceStore(
                 new MemoryDistributedCache(sp.GetRequiredService<IOptions<MemoryDistributedCacheOptions>>(), sp.GetRequiredService<ILoggerFactory>()),
                 sp.GetRequiredService<ILogger<DistributedDPoPNonceStore>>())));
 

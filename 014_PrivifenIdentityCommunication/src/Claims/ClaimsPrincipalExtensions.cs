@@ -137,9 +137,18 @@ public static class ClaimsPrincipalExtensions
 
         // Only the outermost actor object is read here, and nested "act" objects are ignored;
         // GetActorChain returns the full chain.
-        string clientId = actorClaimObj[JwtClaimTypes.ClientId]!.GetValue<string>();
-        string clientSubject = actorClaimObj[IdentityServerClaimTypes.ClientSubject]!.GetValue<string>();
-        ActorClaimValueUsage usage = GetActorClaimValueUsage(actorClaimObj);
+        string clientId, clientSubject;
+        ActorClaimValueUsage usage;
+        try
+        {
+            clientId = actorClaimObj[JwtClaimTypes.ClientId]!.GetValue<string>();
+            clientSubject = actorClaimObj[IdentityServerClaimTypes.ClientSubject]!.GetValue<string>();
+            usage = GetActorClaimValueUsage(actorClaimObj);
+        }
+        catch (Exception ex) when (ex is not SecurityTokenException)
+        {
+            throw new SecurityTokenException($"Invalid actor claim value '{actorClaimValue}' in claims principal.", ex);
+        }
 
         var actorClaimValueResult = new ActorClaimValue
         {

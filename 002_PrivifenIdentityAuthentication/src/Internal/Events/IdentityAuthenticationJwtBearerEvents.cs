@@ -76,10 +76,10 @@ namespace Privifen.Identity.Authentication.Internal.Events
 
         public override async Task MessageReceived(MessageReceivedContext context)
         {
-            // Both early returns in this method skip the wrapped MessageReceived. It runs only
-            // after an exchange.
+            // Without an exchange, the wrapped MessageReceived runs on the request as it came.
             if (!context.HttpContext.IsBearerRequest())
             {
+                await (this.innerEvents?.MessageReceived(context) ?? Task.CompletedTask).ConfigureAwait(false);
                 return;
             }
 
@@ -91,6 +91,7 @@ namespace Privifen.Identity.Authentication.Internal.Events
             var jwtToken = IdentityAuthenticationJwtBearerEvents.JsonWebTokenHandler.ReadJsonWebToken(token);
             if (jwtToken.Claims.GetVersion().Major >= 2)
             {
+                await (this.innerEvents?.MessageReceived(context) ?? Task.CompletedTask).ConfigureAwait(false);
                 return;
             }
 

@@ -40,8 +40,16 @@ internal class IdentityAppRegistrationSecretFacade : IIdentityAppRegistrationSec
             return new InvalidOperationException($"Registration secret provider of type {secretProvider.GetType().FullName} does not implement {typeof(IIdentityAppRegistrationSecretProvider).FullName}.");
         }
 
-        var secret = await typedSecretProvider.GetSecretAsync(cancellationToken)
-            .ConfigureAwait(false);
+        string secret;
+        try
+        {
+            secret = await typedSecretProvider.GetSecretAsync(cancellationToken)
+                .ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            return ex;
+        }
 
         // A blank secret becomes an error result here and never reaches the token request.
         if (string.IsNullOrWhiteSpace(secret))
