@@ -95,7 +95,7 @@ public sealed class UpdaterClientMachine : IAsyncDisposable
     public HttpClient Api() => Client.GetTestClient();
 
     /// <summary>Builds a package for the stand-in to deploy.</summary>
-    public static string Package(string name, string version, string folder) => Run(Path.Combine(Repository, "stubs/bin/make-standin-deb"), name, version, folder).Trim();
+    public static string Package(string name, string version, string folder, string postinst = "") => Run(Path.Combine(Repository, "stubs/bin/make-standin-deb"), name, version, folder, postinst).Trim();
 
     public static string Run(string program, params string[] arguments)
     {

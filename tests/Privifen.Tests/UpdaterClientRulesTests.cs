@@ -1,10 +1,14 @@
 using System.IO.Abstractions.TestingHelpers;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Privifen.DeviceUpdater.Models.ClientStatus;
 using Privifen.DeviceUpdater.Models.ClientUpdate;
 using Privifen.DeviceUpdater.Models.DeviceDeploymentStatus;
 using Privifen.UpdaterClient.Helpers;
 using Privifen.UpdaterClient.Services.DeploymentData;
+using Privifen.UpdaterClient.Services.Download;
+using Privifen.UpdaterClient.Services.LocalSystem.CommandLineServices;
+using Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices;
 using Privifen.UpdaterClient.Worker.Logging;
 
 namespace Privifen.Tests;
@@ -61,5 +65,29 @@ public class UpdaterClientRulesTests
         Assert.False(DeploymentStatusHelper.ExecuteWorkNeeded(status, past));
         Assert.True(DeploymentStatusHelper.DeploymentComplete(status));
         Assert.NotNull(status.Packages.Single().ExecuteStatus.Duration);
+    }
+
+    [Fact]
+    public async Task Local_system_services_find_a_package_once_and_read_a_full_error_stream()
+    {
+        var fileSystem = UpdaterClientHost.FileSystem(Guid.NewGuid());
+        fileSystem.AddFile("/var/lib/dpkg/status", new MockFileData("Package: privifen-tool\nStatus: install ok installed\nMaintainer: Privifen <tool@localhost>\nVersion: 1.2.3\n"));
+        using var host = await UpdaterClientHost.StartAsync(fileSystem);
+
+        var found = host.Services.GetRequiredService<ISystemProgramsService>().GetInstalledProgramInfosByProductId("privifen-tool", null!);
+        var command = await host.Services.GetRequiredService<ICommandLineService>().RunCommandAsync("head -c 200000 /dev/zero >&2; echo done", default).WaitAsync(TimeSpan.FromSeconds(20));
+
+        Assert.Equal("1.2.3", Assert.Single(found).Version);
+        Assert.Equal("done\n", command.StandardOutput);
+        Assert.Equal(200000, command.StandardError.Length);
+    }
+
+    [Fact]
+    public async Task A_cancelled_download_is_not_reported_as_done()
+    {
+        using var host = await UpdaterClientHost.StartAsync(UpdaterClientHost.FileSystem(Guid.NewGuid()));
+        var package = new DeploymentPackageInfo { PackageId = "p1", Size = 10, InstallerInfo = new() };
+
+        Assert.False(await host.Services.GetRequiredService<IDownloadService>().DownloadPackageAsync(package, new CancellationToken(true)));
     }
 }

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Privifen.DeviceUpdater.Models.ClientStatus;
 using Privifen.DeviceUpdater.Models.DeviceDeploymentStatus;
+using Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices;
 using Privifen.UpdaterClient.WebHost.Linux.StartupTasks;
 using StandInServers.Identity;
 
@@ -44,8 +45,11 @@ public class UpdaterClientServerTests
     {
         await using var machine = await UpdaterClientMachine.StartAsync();
         var package = UpdaterClientMachine.Package("privifen-test-hello", "1.0.0", machine.Packages);
+        var oversized = UpdaterClientMachine.Package("privifen-test-oversized", "1.0.0", machine.Packages);
         Directory.CreateDirectory(Path.Combine(UpdaterClientMachine.Data, "packages"));
         File.WriteAllBytes(Path.Combine(UpdaterClientMachine.Data, "packages", Path.GetFileName(package)), File.ReadAllBytes(package)[..100]);
+        // A leftover larger than the package is downloaded again from the start.
+        File.WriteAllBytes(Path.Combine(UpdaterClientMachine.Data, "packages", Path.GetFileName(oversized)), [.. File.ReadAllBytes(oversized), .. new byte[100]]);
         var api = machine.Api();
         try
         {
@@ -56,15 +60,19 @@ public class UpdaterClientServerTests
 
             Assert.Equal(HttpStatusCode.InternalServerError, second.StatusCode);
             Assert.Contains(machine.Sent, r => r.Headers.Range?.Ranges.Single().From == 100);
-            var reported = Report(machine).Packages.Single();
-            Assert.Equal(DeviceDeploymentStatus.DownloadComplete, reported.DownloadStatus.DeviceDeploymentStatus);
-            Assert.Equal(DeviceDeploymentStatus.Completed, reported.ExecuteStatus.DeviceDeploymentStatus);
+            Assert.Equal(2, Report(machine).Packages.Count);
+            foreach (var reported in Report(machine).Packages)
+            {
+                Assert.Equal(DeviceDeploymentStatus.DownloadComplete, reported.DownloadStatus.DeviceDeploymentStatus);
+                Assert.Equal(DeviceDeploymentStatus.Completed, reported.ExecuteStatus.DeviceDeploymentStatus);
+            }
             Assert.Contains("install ok installed", UpdaterClientMachine.Run("dpkg", "-s", "privifen-test-hello"));
+            Assert.Contains("install ok installed", UpdaterClientMachine.Run("dpkg", "-s", "privifen-test-oversized"));
             Assert.Empty(Directory.GetFiles(Path.Combine(UpdaterClientMachine.Data, "packages")));
         }
         finally
         {
-            UpdaterClientMachine.Run("dpkg", "-r", "privifen-test-hello");
+            UpdaterClientMachine.Run("dpkg", "-r", "privifen-test-hello", "privifen-test-oversized");
         }
     }
 
@@ -150,6 +158,23 @@ public class UpdaterClientServerTests
         Assert.Equal(DeviceDeploymentStatus.Rebooting, status.Packages.Single().ExecuteStatus.DeviceDeploymentStatus);
         Assert.Contains("sudo dpkg -i /var/lib/updaterclient/packages/updaterclient_9.9.9_all.deb", scheduled);
         Assert.DoesNotContain("updaterclient", UpdaterClientMachine.Run("crontab", "-l"));
+    }
+
+    [Fact]
+    public async Task A_cancelled_install_stops_the_installer_it_may_kill()
+    {
+        var package = UpdaterClientMachine.Package("privifen-test-slow", "1.0.0", Directory.CreateTempSubdirectory().FullName, "sleep 47");
+        using var host = await UpdaterClientHost.StartAsync(UpdaterClientHost.FileSystem(Guid.NewGuid()));
+        using var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(3));
+        try
+        {
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => host.Services.GetRequiredService<ISystemProgramsService>().RunProgramAsync(package, "", true, false, cancel.Token, null!));
+            Assert.DoesNotContain("sleep 47", UpdaterClientMachine.Run("ps", "-eo", "args"));
+        }
+        finally
+        {
+            UpdaterClientMachine.Run("dpkg", "--purge", "privifen-test-slow");
+        }
     }
 
     [Fact]

@@ -75,6 +75,7 @@ public class DeploymentWorker(ILogger<DeploymentWorker> logger
                     var deploymentStatusInfo = await deploymentDataService.GetDeploymentStatusAsync(cancellationToken);
 
                     await InitializeStatusAsync(deploymentInfo, deploymentStatusInfo, cancellationToken);
+                    deploymentStatusInfo = await deploymentDataService.GetDeploymentStatusAsync(cancellationToken);
 
                     // DownloadAtUtc is a protobuf Timestamp. ToDateTime yields a UTC DateTime,
                     // which is compared against UtcNow.
@@ -130,7 +131,7 @@ public class DeploymentWorker(ILogger<DeploymentWorker> logger
 
                         // The linked token fires on service stop or after five minutes, whichever
                         // comes first.
-                        var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                        using var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                         linkedCancellationTokenSource.CancelAfter(deploymentCleanupTimeout);
                         var deploymentCleanupCancellationToken = linkedCancellationTokenSource.Token;
 
@@ -173,7 +174,7 @@ public class DeploymentWorker(ILogger<DeploymentWorker> logger
                                 logger.LogError(ex, "Error verifying final deployment status post to server.");
                             }
 
-                            await Task.Delay(1000, deploymentCleanupCancellationToken);
+                            await Task.Delay(1000);
                         }
 
                         // This makes sure that we handle both types of cancellation token cleanups

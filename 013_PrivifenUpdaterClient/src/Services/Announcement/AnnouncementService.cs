@@ -147,7 +147,7 @@ namespace Privifen.UpdaterClient.Services.Announcement
 
                 var responseLines = permissionResponse.StandardOutput.Split(Environment.NewLine, StringSplitOptions.None).ToList();
 
-                if (TryParseStringToJToken(responseLines.Last(), out var responseJToken))
+                if (TryParseStringToJToken(string.Join(Environment.NewLine, responseLines.SkipWhile(line => !line.TrimStart().StartsWith('{'))), out var responseJToken))
                 {
                     // Value<string> yields null for a missing property and can throw when the
                     // token's shape doesn't fit; a throw is reported as a parse failure.

@@ -118,13 +118,14 @@ namespace Privifen.UpdaterClient.Services.Download
             if (destinationFileInfo.Exists && destinationFileLength > deploymentPackageInfo.Size)
             {
                 fileSystem.File.Delete(destinationFilepath);
+                destinationFileLength = 0L;
             }
 
             while (destinationFileLength < deploymentPackageInfo.Size)
             {
                 if (cancellationToken.IsCancellationRequested)
                 {
-                    break;
+                    return false;
                 }
 
                 using (var saveFileStream = new FileStream(destinationFilepath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Delete, 4096, true))
@@ -159,13 +160,13 @@ namespace Privifen.UpdaterClient.Services.Download
                             var client = await serverService.GetHttpClientAsync(cancellationToken);
                             client.Timeout = httpClientTimeout;
 
-                            using (var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead))
+                            using (var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken))
                             {
                                 response.EnsureSuccessStatusCode();
 
                                 logger.LogDebug($"Received 'ResponseHeadersRead' response from server: [{(int)response.StatusCode}/{response.StatusCode}]");
 
-                                await response.Content.CopyToAsync(hashingStream);
+                                await response.Content.CopyToAsync(hashingStream, cancellationToken);
 
                                 logger.LogDebug($"Finalizing hash for downloaded data...");
                                 hashingStream.FinalizeHash();
@@ -194,7 +195,7 @@ namespace Privifen.UpdaterClient.Services.Download
                         {
                             logger.LogError($"Error occured while downloading {destinationFilepath}! Can not reach host, going to retry!  Error: {e.Message}");
                         }
-                        catch (Exception e) when (e.Message.Contains($"A connection attempt failed because the connected party did not properly respond after a period of time, \t\t\t\t\t\t\t\t\t\t\tor established connection failed because connected host has failed to respond"))
+                        catch (Exception e) when (e.Message.Contains($"A connection attempt failed because the connected party did not properly respond after a period of time, or established connection failed because connected host has failed to respond"))
                         {
                             logger.LogError($"Error occured while downloading {destinationFilepath}! Can not reach host, going to retry!  Error: {e.Message}");
                         }

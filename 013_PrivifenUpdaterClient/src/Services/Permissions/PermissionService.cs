@@ -64,8 +64,9 @@ namespace Privifen.UpdaterClient.Services.Permissions
 
                 // Both streams are read to their end before waiting for exit, so the response
                 // holds the complete output.
+                var errorRead = process.StandardError.ReadToEndAsync(cancellationToken);
                 output = await process.StandardOutput.ReadToEndAsync(cancellationToken);
-                error = await process.StandardError.ReadToEndAsync(cancellationToken);
+                error = await errorRead;
 
                 await process.WaitForExitAsync(cancellationToken);
 

@@ -51,9 +51,10 @@ namespace Privifen.UpdaterClient.Services.Products
 					// Installed programs are matched by ProductName against the package Id, and
 					// the first match wins.
 					string? installedVersion = installedPrograms.FirstOrDefault(p => p.ProductName == product.Id)?.Version;
-					// When the announcement client is installed, any package without a match takes
-					// the version of the entry with this fixed ProductId, if one exists.
-					if (installedVersion == null && isAnnouncementInstalled)
+					// When the announcement client is installed and its packages are asked for, a
+					// package without a match takes the version of the entry with this fixed
+					// ProductId, if one exists.
+					if (installedVersion == null && isAnnouncementInstalled && productId == Constants.Announcements.ObdeniaAnnouncementProductId)
 						installedVersion = installedPrograms.FirstOrDefault(p => p.ProductId == "eef2b74b-4ff7-484b-94a8-2f36b5a1fb68")?.Version;
 
 					// A package with no installed match gets an empty InstalledVersion, not null.

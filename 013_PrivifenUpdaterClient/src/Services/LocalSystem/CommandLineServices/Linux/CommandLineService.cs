@@ -25,7 +25,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.CommandLineServices.Linux
         {
             CommandLineResponse response = new CommandLineResponse();
 
-            var process = new Process
+            using var process = new Process
             {
                 StartInfo = new ProcessStartInfo
                 {
@@ -38,8 +38,9 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.CommandLineServices.Linux
             };
             process.Start();
 
+            var standardError = process.StandardError.ReadToEndAsync(cancellationToken);
             response.StandardOutput = await process.StandardOutput.ReadToEndAsync(cancellationToken);
-            response.StandardError = await process.StandardError.ReadToEndAsync(cancellationToken);
+            response.StandardError = await standardError;
 
             await process.WaitForExitAsync(cancellationToken);
 

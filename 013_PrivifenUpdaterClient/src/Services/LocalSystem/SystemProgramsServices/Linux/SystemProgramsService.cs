@@ -181,7 +181,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices.Lin
 						}
 						cancellationToken.ThrowIfCancellationRequested();
 					}
-					await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
+					await Task.Delay(TimeSpan.FromSeconds(1));
 				}
 
 				deploymentLogger?.LogDebug("Process [" + process.ProcessName + "] has exited");
@@ -319,7 +319,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices.Lin
 			}
 
 
-			var matchingByName = installedSoftware.Where(p => p.ProductName.Equals(productId, StringComparison.InvariantCultureIgnoreCase));
+			var matchingByName = installedSoftware.Where(p => p != matchingById && p.ProductName.Equals(productId, StringComparison.InvariantCultureIgnoreCase));
 			if (matchingByName.Any())
 			{
 				matchingProductInfo.AddRange(matchingByName);

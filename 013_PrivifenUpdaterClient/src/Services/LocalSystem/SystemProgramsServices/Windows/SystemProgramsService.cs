@@ -119,7 +119,7 @@ public class SystemProgramsService : ISystemProgramsService
                         cancellationToken.ThrowIfCancellationRequested();
                     }
 
-                    await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
+                    await Task.Delay(TimeSpan.FromSeconds(1));
                 }
             }
 
@@ -351,8 +351,8 @@ p => p.ProductName.Equals(productId, StringComparison.InvariantCultureIgnoreCase
 
         var map = new Dictionary<Guid, Guid>();
 
-        var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-        var upgradeCodesKey = localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes");
+        using var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+        using var upgradeCodesKey = localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes");
         if (upgradeCodesKey is not null)
         {
             var subKeys = upgradeCodesKey
@@ -388,6 +388,8 @@ p => p.ProductName.Equals(productId, StringComparison.InvariantCultureIgnoreCase
                         }
                     }
                 }
+
+                subKey?.Dispose();
             }
         }
 
