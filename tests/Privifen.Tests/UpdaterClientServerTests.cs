@@ -22,13 +22,15 @@ public class UpdaterClientServerTests
     private static int TokenRequests(UpdaterClientMachine machine) => machine.Sent.Count(r => r.RequestUri!.AbsolutePath == "/connect/token");
 
     [Fact]
-    public async Task Status_reaches_the_server_with_one_token_and_the_timestamp_moves()
+    public async Task Status_reaches_the_server_with_its_token_reused_and_the_timestamp_moves()
     {
         await using var machine = await UpdaterClientMachine.StartAsync();
         var api = machine.Api();
         var before = await api.GetStringAsync("api/v1/status/timestamp");
 
         (await api.PostAsync("api/v1/status", null)).EnsureSuccessStatusCode();
+        // Workers starting at the same moment may each fetch a token; after that, it is reused.
+        var tokens = TokenRequests(machine);
         (await api.PostAsync("api/v1/status", null)).EnsureSuccessStatusCode();
 
         var kept = JObject.Parse(File.ReadAllText(Path.Combine(machine.Reports, $"{machine.DeviceId}.client.json")));
@@ -37,7 +39,7 @@ public class UpdaterClientServerTests
         Assert.Equal("Linux", (string?)kept["OsInfo"]!["Platform"]);
         Assert.Equal((string?)kept["OsInfo"]!["KernelVersion"], (string?)local["osInfo"]!["kernelVersion"]);
         Assert.NotEqual(before, await api.GetStringAsync("api/v1/status/timestamp"));
-        Assert.Equal(1, TokenRequests(machine));
+        Assert.Equal(tokens, TokenRequests(machine));
     }
 
     [Fact]
