@@ -1,7 +1,7 @@
 // An app using the identity libraries as a caller would, against the identity server on
-// 127.0.0.1:8812 (the stand-in: dotnet run --project stubs/StandInServers). 012 registers it; 002
-// accepts bearer tokens for it, upgrading version 1 tokens; 014 calls with its client credentials
-// token and in the caller's name by token exchange; 007 proxies two routes. The upstream is its
+// 127.0.0.1:8812 (the stand-in: dotnet run --project stubs/StandInServers). Identity.AppRegistration registers it; Identity.Authentication
+// accepts bearer tokens for it, upgrading version 1 tokens; Identity.Communication calls with its client credentials
+// token and in the caller's name by token exchange; WebPlatform.ServiceProxy proxies two routes. The upstream is its
 // own /upstream endpoint on 127.0.0.1. It makes its requests at start, prints what came back and
 // exits with 0 when all succeeded.
 using System.Security.Claims;
@@ -70,8 +70,8 @@ await app.StartAsync();
 
 var registration = await app.Services.GetRequiredService<IIdentityAppRegistrant>().RegisterAsync(CancellationToken.None);
 Console.WriteLine(registration.Succeeded
-    ? $"012 registered {registration.Value.NameIdentifier} at {registration.Value.PrimaryBaseUri}"
-    : $"012 registration FAILED: {registration.Error.Message}");
+    ? $"Identity.AppRegistration registered {registration.Value.NameIdentifier} at {registration.Value.PrimaryBaseUri}"
+    : $"Identity.AppRegistration registration FAILED: {registration.Error.Message}");
 
 // The caller: a device with a version 1 token from the password grant the updater client uses.
 using var identityServer = new HttpClient(new SocketsHttpHandler().ConfigureCertificateValidation());
@@ -89,10 +89,10 @@ caller.SetBearerToken(device.AccessToken ?? "");
 
 bool succeeded = registration.Succeeded && !device.IsError;
 var factory = app.Services.GetRequiredService<IHttpClientFactory>();
-await Show("014 client credentials token", () => factory.CreateClient("as-app").GetStringAsync("whoami"));
-await Show("002 V1 token upgraded, 014 caller's token exchanged", () => caller.GetStringAsync("as-caller"));
-await Show("007 Permissions proxy", () => caller.GetStringAsync("permissions/check"));
-await Show("007 Reports proxy", () => caller.GetStringAsync("reports/daily"));
+await Show("Identity.Communication client credentials token", () => factory.CreateClient("as-app").GetStringAsync("whoami"));
+await Show("Identity.Authentication V1 token upgraded, Identity.Communication caller's token exchanged", () => caller.GetStringAsync("as-caller"));
+await Show("WebPlatform.ServiceProxy Permissions proxy", () => caller.GetStringAsync("permissions/check"));
+await Show("WebPlatform.ServiceProxy Reports proxy", () => caller.GetStringAsync("reports/daily"));
 
 await app.StopAsync();
 return succeeded ? 0 : 1;

@@ -1,9 +1,9 @@
 // An app using App Configuration selection, the cookie sign-in, claims extensions and the Atom
 // helpers as a caller would, against the stand-ins (dotnet run --project stubs/StandInServers):
-// App Configuration on 127.0.0.1:8813, the identity server on 8812, Fusion on 8811. 003, 008 and
-// 011 load their keys and reload them when their sentinel changes; 002 signs a browser in and out
+// App Configuration on 127.0.0.1:8813, the identity server on 8812, Fusion on 8811. Identity.Configuration.AppConfig, WebPlatform.Configuration.AppConfig and
+// ServicePlatform.Configuration.AppConfig load their keys and reload them when their sentinel changes; Identity.Authentication signs a browser in and out
 // by the cookie flow, the user's claims extended by the caller's own extender in one app and from
-// the user's Fusion entry in another (an app has one extender); 010 works on a Fusion collection.
+// the user's Fusion entry in another (an app has one extender); ServicePlatform.Http works on a Fusion collection.
 // It prints what came back and exits with 0 when all succeeded.
 using System.Net;
 using System.Net.Http.Json;
@@ -34,16 +34,16 @@ const string AppConfiguration = "http://127.0.0.1:8813";
 XNamespace atom = "http://www.w3.org/2005/Atom";
 bool succeeded = true;
 
-// 003, 008, 011: each selection loads <Prefix>:* and Common:ServiceLocations:* (as ServiceLocations:*)
+// Identity.Configuration.AppConfig, WebPlatform.Configuration.AppConfig, 011: each selection loads <Prefix>:* and Common:ServiceLocations:* (as ServiceLocations:*)
 // and reloads them when <Prefix>:Sentinel changes, here made due at once as by a change event.
 string keysFile = Path.Combine(ServicePaths.PrivifenProgramDataFolderPath, "StandInServers", "AppConfiguration", "keys.json");
 string keptKeys = File.ReadAllText(keysFile);
 IConfiguration identityConfiguration = null!;
 foreach ((string part, string prefix, Func<AzureAppConfigurationOptions, AzureAppConfigurationOptions> select) in new (string, string, Func<AzureAppConfigurationOptions, AzureAppConfigurationOptions>)[]
 {
-    ("003", "Identity", o => o.SelectPrivifenIdentityKeyPrefixes()),
-    ("008", "WebPlatform", o => o.SelectPrivifenWebPlatformKeyPrefixes()),
-    ("011", "ServicePlatform", o => o.SelectPrivifenServicePlatformKeyPrefixes()),
+    ("Identity.Configuration.AppConfig", "Identity", o => o.SelectPrivifenIdentityKeyPrefixes()),
+    ("WebPlatform.Configuration.AppConfig", "WebPlatform", o => o.SelectPrivifenWebPlatformKeyPrefixes()),
+    ("ServicePlatform.Configuration.AppConfig", "ServicePlatform", o => o.SelectPrivifenServicePlatformKeyPrefixes()),
 })
 {
     IConfigurationRefresher refresher = null!;
@@ -82,13 +82,13 @@ browser.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0");
 // 002: the caller's own extender, then the Fusion user's claims.
 await using (var app = await StartAsync(5081, authentication => authentication.AddClaimsExtensions<GreetingExtender>()))
 {
-    await Show("002 cookie sign-in with AddClaimsExtensions<GreetingExtender>", () => SignInAsync("https://127.0.0.1:5081/", "name", "greeting"));
-    await Show("002 cookie sign-out at the identity server", async () => Check(await browser.GetStringAsync("https://127.0.0.1:5081/sign-out"), "signed out"));
+    await Show("Identity.Authentication cookie sign-in with AddClaimsExtensions<GreetingExtender>", () => SignInAsync("https://127.0.0.1:5081/", "name", "greeting"));
+    await Show("Identity.Authentication cookie sign-out at the identity server", async () => Check(await browser.GetStringAsync("https://127.0.0.1:5081/sign-out"), "signed out"));
 }
 
 await using (var app = await StartAsync(5082, authentication => authentication.AddFusionUserClaimsExtensions()))
 {
-    await Show("002 cookie sign-in with AddFusionUserClaimsExtensions", () => SignInAsync("https://127.0.0.1:5082/", "username", "first_name", "last_name", "home_org_id", "home_org_name", "user_group_id"));
+    await Show("Identity.Authentication cookie sign-in with AddFusionUserClaimsExtensions", () => SignInAsync("https://127.0.0.1:5082/", "username", "first_name", "last_name", "home_org_id", "home_org_name", "user_group_id"));
 
     // 010: a collection of Fusion, with the app's own token for the Fusion resource.
     HttpClient fusion = app.Services.GetRequiredService<IHttpClientFactory>().CreateClient("fusion");
@@ -97,20 +97,20 @@ await using (var app = await StartAsync(5082, authentication => authentication.A
     XDocument Entry(string title) => new(new XElement(atom + "entry", new XElement(atom + "title", title)));
     string Title(XDocument? entry) => entry?.Root?.Element(atom + "title")?.Value ?? "none";
     XDocument posted = null!;
-    await Show("010 post entry", async () => Check(Title(posted = await fusion.PostEntryAsXDocumentAsync(Entry("a note"), collection)), "a note"));
-    await Show("010 post entry with media", async () => Check(Title(await fusion.PostEntryAsXDocumentAsync(Entry("a note with media"), new MemoryStream("media of the note"u8.ToArray()), "text/plain", collection)), "a note with media"));
-    await Show("010 post media", async () => Check(Title(await fusion.PostEntryAsXDocumentAsync(new MemoryStream("media alone"u8.ToArray()), "text/plain", collection, mediaId.ToString(), "media alone")), "media alone"));
-    await Show("010 get all pages", async () => Check(string.Join(", ", await fusion.GetFromXDocumentFeedAllAsync(collection).Select(Title).ToListAsync()), "a note, a note with media, media alone"));
-    await Show("010 get entry", async () => Check(Title(await fusion.GetFromXDocumentAsync(mediaId)), "media alone"));
+    await Show("ServicePlatform.Http post entry", async () => Check(Title(posted = await fusion.PostEntryAsXDocumentAsync(Entry("a note"), collection)), "a note"));
+    await Show("ServicePlatform.Http post entry with media", async () => Check(Title(await fusion.PostEntryAsXDocumentAsync(Entry("a note with media"), new MemoryStream("media of the note"u8.ToArray()), "text/plain", collection)), "a note with media"));
+    await Show("ServicePlatform.Http post media", async () => Check(Title(await fusion.PostEntryAsXDocumentAsync(new MemoryStream("media alone"u8.ToArray()), "text/plain", collection, mediaId.ToString(), "media alone")), "media alone"));
+    await Show("ServicePlatform.Http get all pages", async () => Check(string.Join(", ", await fusion.GetFromXDocumentFeedAllAsync(collection).Select(Title).ToListAsync()), "a note, a note with media, media alone"));
+    await Show("ServicePlatform.Http get entry", async () => Check(Title(await fusion.GetFromXDocumentAsync(mediaId)), "media alone"));
     posted.Root!.Element(atom + "title")!.Value = "a changed note";
-    await Show("010 put with the etag", async () => Check(Title(posted = await fusion.PutEntryAsXDocumentAsync(posted)), "a changed note"));
-    await Show("010 options", async () => Check(string.Join(", ", await fusion.GetAllowedHttpMethodsAsync(posted)), "GET, PUT, DELETE, OPTIONS"));
-    await Show("010 delete", async () => { await fusion.DeleteEntryAsync(posted); return $"then get possibly missing: {Check(Title(await fusion.GetFromXDocumentPossiblyMissingAsync(posted)), "none")}"; });
+    await Show("ServicePlatform.Http put with the etag", async () => Check(Title(posted = await fusion.PutEntryAsXDocumentAsync(posted)), "a changed note"));
+    await Show("ServicePlatform.Http options", async () => Check(string.Join(", ", await fusion.GetAllowedHttpMethodsAsync(posted)), "GET, PUT, DELETE, OPTIONS"));
+    await Show("ServicePlatform.Http delete", async () => { await fusion.DeleteEntryAsync(posted); return $"then get possibly missing: {Check(Title(await fusion.GetFromXDocumentPossiblyMissingAsync(posted)), "none")}"; });
 }
 
 return succeeded ? 0 : 1;
 
-// An app registered at the identity server (012), signing browsers in by the cookie flow with the
+// An app registered at the identity server (Identity.AppRegistration), signing browsers in by the cookie flow with the
 // claims extension given, its service locations from App Configuration.
 async Task<WebApplication> StartAsync(int port, Action<IIdentityAuthenticationBuilder> claims)
 {

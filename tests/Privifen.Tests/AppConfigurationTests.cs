@@ -12,7 +12,7 @@ using StandInServers.AppConfiguration;
 
 namespace Privifen.Tests;
 
-/// <summary>The key selections of 003, 008 and 011 through the App Configuration provider, against the App Configuration stand-in.</summary>
+/// <summary>The key selections of Identity.Configuration.AppConfig, WebPlatform.Configuration.AppConfig and ServicePlatform.Configuration.AppConfig through the App Configuration provider, against the App Configuration stand-in.</summary>
 public class AppConfigurationTests
 {
     private static readonly Dictionary<string, Func<AzureAppConfigurationOptions, AzureAppConfigurationOptions>> Selections = new()

@@ -9,7 +9,7 @@ using Privifen.Identity.Authentication.Models;
 namespace Privifen.Tests;
 
 /// <summary>
-/// Cookie sessions of 002 at the identity stand-in: a version 1 session upgraded, and the user's
+/// Cookie sessions of Identity.Authentication at the identity stand-in: a version 1 session upgraded, and the user's
 /// claims extended by a caller's extender and from the Fusion stand-in.
 /// </summary>
 [Collection(IdentityStandInCollection.Name)]

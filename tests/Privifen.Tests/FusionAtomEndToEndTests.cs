@@ -8,7 +8,7 @@ using static Privifen.Tests.IdentityStandInFixture;
 
 namespace Privifen.Tests;
 
-/// <summary>010's calls that AtomHttpTests leaves out, end to end against the Fusion stand-in with a Fusion token from 014.</summary>
+/// <summary>ServicePlatform.Http's calls that AtomHttpTests leaves out, end to end against the Fusion stand-in with a Fusion token from Identity.Communication.</summary>
 [Collection(IdentityStandInCollection.Name)]
 public class FusionAtomEndToEndTests(IdentityStandInFixture standIn)
 {

@@ -1,5 +1,5 @@
 // Stands in for an Azure App Configuration store, answering the key-value requests that
-// Microsoft.Extensions.Configuration.AzureAppConfiguration 8.6.1 makes (003, 008, 011):
+// Microsoft.Extensions.Configuration.AzureAppConfiguration 8.6.1 makes (Identity.Configuration.AppConfig, WebPlatform.Configuration.AppConfig, ServicePlatform.Configuration.AppConfig):
 // GET kv?key=<filters>&label=<filter> (the selected keys at load and at a refresh) and
 // GET kv/<key> with If-None-Match (a watched sentinel: 304 while its etag holds). The keys are
 // the unlabelled key-values of a JSON file ({"key": "value", ...}), read at each request, so an

@@ -1,6 +1,6 @@
 // Stands in for the Fusion server: its public files, where the certificate authority that signs
 // the emulator's servers is published for devices to download, and its private Atom store
-// (pub/private/, FusionStore.cs) as 002's FusionClient and 010's calls use it, for bearer tokens
+// (pub/private/, FusionStore.cs) as Identity.Authentication's FusionClient and ServicePlatform.Http's calls use it, for bearer tokens
 // of the identity stand-in with the Fusion resource: GET, PUT, DELETE and OPTIONS of an entry at
 // {id}.atom, GET and PUT of its media at {id}.media (a PUT whose If-Match is not the entry's etag
 // is refused with 412), and GET (a page of its feed), POST (an Atom entry, an entry and its media
@@ -142,7 +142,7 @@ public static class FusionStandIn
 
     private static bool IsAtom(string? contentType) => contentType?.StartsWith("application/atom+xml", StringComparison.OrdinalIgnoreCase) ?? false;
 
-    /// <summary>The title a Slug carries, plain or as the RFC 2047 UTF-8 base64 word 010 sends.</summary>
+    /// <summary>The title a Slug carries, plain or as the RFC 2047 UTF-8 base64 word ServicePlatform.Http sends.</summary>
     private static string? TitleOf(string? slug)
         => slug?.Split('?') is ["=", _, "b" or "B", var word, "="]
             ? Encoding.UTF8.GetString(Convert.FromBase64String(word))

@@ -27,11 +27,11 @@ public sealed class FusionEntry(Guid id, string collection)
 
     public string? MediaType { get; set; }
 
-    /// <summary>Quoted, as 010 sends it back in If-Match.</summary>
+    /// <summary>Quoted, as ServicePlatform.Http sends it back in If-Match.</summary>
     public string ETag => $"\"{Version}\"";
 }
 
-/// <summary>A user of Fusion/users.json, rendered as the entry 002's FusionUser reads.</summary>
+/// <summary>A user of Fusion/users.json, rendered as the entry Identity.Authentication's FusionUser reads.</summary>
 public sealed record FusionUserRecord(Guid Id, string UserName, string Email, string? FirstName, string? LastName, DateTime LastPasswordChangedDate, Guid OrganizationId, string OrganizationName, Guid[] Groups);
 
 public sealed class FusionStore
@@ -40,10 +40,10 @@ public sealed class FusionStore
 
     public static readonly XNamespace Atom = "http://www.w3.org/2005/Atom";
 
-    /// <summary>The namespace of the entry etag (010 Internal/Constants.2.cs).</summary>
+    /// <summary>The namespace of the entry etag (ServicePlatform.Http Internal/Constants.2.cs).</summary>
     public static readonly XNamespace Fusion = "http://standards.privifen.com/2009/fusion";
 
-    /// <summary>The namespace of the User content and of the owner and group link relations (002 FusionUser.cs, FusionUserClaimsExtender.cs).</summary>
+    /// <summary>The namespace of the User content and of the owner and group link relations (Identity.Authentication FusionUser.cs, FusionUserClaimsExtender.cs).</summary>
     public static readonly XNamespace UserNamespace = "http://standards.vendor.example/2009/fusion";
 
     private static readonly XName[] Written = [Atom + "id", Atom + "updated"];
@@ -180,7 +180,7 @@ public sealed class FusionStore
             .Select(e => new XElement(e)).ToList();
 
     /// <summary>
-    /// The user as 002 reads it: the User content in DataContract member order, the home
+    /// The user as Identity.Authentication reads it: the User content in DataContract member order, the home
     /// organisation as the owner link and each group as a "usergroups" group link, relative to
     /// the entry.
     /// </summary>

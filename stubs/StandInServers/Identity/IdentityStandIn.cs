@@ -1,4 +1,4 @@
-// Stands in for the identity server (the Authority of 014, 012 and 002, and the updater client's
+// Stands in for the identity server (the Authority of Identity.Communication, Identity.AppRegistration and Identity.Authentication, and the updater client's
 // token endpoint): discovery document and signing keys, connect/token and connect/revocation
 // (TokenEndpoint.cs), authorize and end-session of the cookie flow, api/v1/resources/discovery
 // and PUT api/v1/apps/{id}.
