@@ -67,8 +67,8 @@ namespace Privifen.WebPlatform.AboutPage
 
             // The timeout source bounds collection to DetailsLoadTimeout; linking it with the
             // request token stops loading on whichever fires first.
-            using CancellationTokenSource cto = new CancellationTokenSource(_options.Value.DetailsLoadTimeout);
-            using CancellationTokenSource cts = CancellationTokenSource.CreateLinkedTokenSource(cto.Token, ct);
+            using CancellationTokenSource timeoutCts = new CancellationTokenSource(_options.Value.DetailsLoadTimeout);
+            using CancellationTokenSource cts = CancellationTokenSource.CreateLinkedTokenSource(timeoutCts.Token, ct);
 
             // Version loading and certificate loading run in sequence, so both together must fit
             // within the timeout.

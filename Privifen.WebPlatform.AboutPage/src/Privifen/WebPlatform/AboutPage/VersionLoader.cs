@@ -49,15 +49,14 @@ namespace Privifen.WebPlatform.AboutPage
             }
 
             // This call will not throw if exceptions are observed, all exceptions are rolled up into the LoadVersion function
-            var versionTasks = await Task.WhenAll(loaders);
+            var versions = await Task.WhenAll(loaders);
             // LoadVersion turns a resolver's cancellation into an empty version, so this check is
             // what makes a cancelled load throw.
             ct.ThrowIfCancellationRequested();
 
             Dictionary<string, string> toReturn = new Dictionary<string, string>();
-            foreach (var versionTuple in versionTasks)
+            foreach (var (componentName, version) in versions)
             {
-                var (componentName, version) = versionTuple;
                 if (string.IsNullOrWhiteSpace(version))
                 {
                     _logger.LogWarning("Ignoring version resolver {ComponentName} - no Version specified", componentName);
