@@ -24,9 +24,9 @@ public static class ServicePlatformAzureAppConfigurationOptionsExtensions
 
         static string GetKeyFilter(string keyPrefix) => $"{keyPrefix}:*";
 
-        static string GetSentinelKeyFilter(string keyPrefix) => $"{keyPrefix}:Sentinel";
+        static string GetSentinelKey(string keyPrefix) => $"{keyPrefix}:Sentinel";
 
-        static void AddLabel(AzureAppConfigurationOptions o, string label)
+        static void SelectKeysWithLabel(AzureAppConfigurationOptions o, string label)
         {
             o.Select(GetKeyFilter(ServicePlatformAzureAppConfigurationOptionsExtensions.KeyPrefix), label);
             o.Select(GetKeyFilter($"{ServicePlatformAzureAppConfigurationOptionsExtensions.CommonKeyPrefix}:ServiceLocations"), label);
@@ -35,11 +35,11 @@ public static class ServicePlatformAzureAppConfigurationOptionsExtensions
             o.TrimKeyPrefix($"{ServicePlatformAzureAppConfigurationOptionsExtensions.CommonKeyPrefix}:");
             // A change to ServicePlatform:Sentinel reloads every selected key, not only the
             // sentinel. The store is checked for that change at most once every 15 minutes.
-            o.ConfigureRefresh(o => o.Register(GetSentinelKeyFilter(ServicePlatformAzureAppConfigurationOptionsExtensions.KeyPrefix), refreshAll: true).SetCacheExpiration(TimeSpan.FromMinutes(15)));
+            o.ConfigureRefresh(o => o.Register(GetSentinelKey(ServicePlatformAzureAppConfigurationOptionsExtensions.KeyPrefix), refreshAll: true).SetCacheExpiration(TimeSpan.FromMinutes(15)));
         }
 
         // Only keys without a label are loaded.
-        AddLabel(options, LabelFilter.Null);
+        SelectKeysWithLabel(options, LabelFilter.Null);
 
         return options;
     }
