@@ -89,7 +89,7 @@ public static class JwtBearerAuthenticationBuilderExtensions
                     o.Authentication.Authority = authOptions.Authority;
                     // The resource is derived from AppId, matching the audience tokens must carry
                     // below.
-                    o.Resource = (ObdeniaResource)authOptions.AppId;
+                    o.Resource = authOptions.AppId;
                 });
 
         // Add token validator

@@ -209,7 +209,7 @@ namespace Privifen.Identity.Authentication.Extensions
                         o.Authentication.AppId = cookieOptions.AppId;
                         o.Authentication.AppSecret = cookieOptions.AppSecret;
                         o.Authentication.Authority = cookieOptions.Authority;
-                        o.Resource = (ObdeniaResource)cookieOptions.AppId;
+                        o.Resource = cookieOptions.AppId;
                     }
                 );
 
