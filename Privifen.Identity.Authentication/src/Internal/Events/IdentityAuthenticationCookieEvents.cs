@@ -83,10 +83,10 @@ namespace Privifen.Identity.Authentication.Internal.Events
                 return;
             }
 
-            var apiVersion = context.Principal.GetVersion();
+            var tokenVersion = context.Principal.GetVersion();
             // A version below 2 always goes through the upgrade, whatever its expiry. Expiry is
             // checked only for version 2 and above.
-            if (apiVersion.Major < 2)
+            if (tokenVersion.Major < 2)
             {
                 await this.UpgradeTokenAsync(context, tokenFromDuendeStore).ConfigureAwait(false);
             }
