@@ -149,7 +149,7 @@ namespace Privifen.Identity.Authentication.Internal.Events
                 throw new InvalidOperationException("Could not upgrade token.", tokenRequestResult.Error);
             }
 
-            var neoUserToken = new UserToken
+            var upgradedUserToken = new UserToken
             {
                 AccessToken = tokenRequestResult.Value.AccessToken,
                 RefreshToken = tokenRequestResult.Value.RefreshToken,
@@ -157,24 +157,24 @@ namespace Privifen.Identity.Authentication.Internal.Events
             };
             // The new tokens reach the cookie only through the renewal below. If the principal is
             // rejected, they are discarded with the cookie.
-            context.Properties.StoreUserToken(neoUserToken);
+            context.Properties.StoreUserToken(upgradedUserToken);
 
-            var neoTokenValidationResult = await this.tokenValidator.ValidateTokenAsync(
+            var upgradedTokenValidationResult = await this.tokenValidator.ValidateTokenAsync(
                     tokenRequestResult.Value.AccessToken,
                     oidcOptions,
                     context.HttpContext.RequestAborted)
                 .ConfigureAwait(false);
 
-            if (!neoTokenValidationResult.IsValid)
+            if (!upgradedTokenValidationResult.IsValid)
             {
-                this.logger.LogInformation(neoTokenValidationResult.Exception, "Token validation failed for upgraded token. Rejecting principal.");
+                this.logger.LogInformation(upgradedTokenValidationResult.Exception, "Token validation failed for upgraded token. Rejecting principal.");
                 context.RejectPrincipal();
                 return;
             }
 
             // The principal is rebuilt from the upgraded token's claims, so later requests read
             // their version from that token and not from the old one.
-            context.ReplacePrincipal(new ClaimsPrincipal(neoTokenValidationResult.ClaimsIdentity));
+            context.ReplacePrincipal(new ClaimsPrincipal(upgradedTokenValidationResult.ClaimsIdentity));
             context.ShouldRenew = true;
 
             // The old refresh token is revoked only after the new tokens are stored and validated.
