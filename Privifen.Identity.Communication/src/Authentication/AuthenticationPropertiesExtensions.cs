@@ -25,14 +25,13 @@ internal static class AuthenticationPropertiesExtensions
         string? refreshToken = properties.GetTokenValue("refresh_token");
         string? tokenType = properties.GetTokenValue("token_type");
 
-        var userToken = new UserToken
-                        {
-                            AccessToken = accessToken,
-                            AccessTokenType = tokenType,
-                            Expiration = parsed ? expiration : DateTimeOffset.MinValue,
-                            RefreshToken = refreshToken,
-                        };
-        return userToken;
+        return new UserToken
+               {
+                   AccessToken = accessToken,
+                   AccessTokenType = tokenType,
+                   Expiration = parsed ? expiration : DateTimeOffset.MinValue,
+                   RefreshToken = refreshToken,
+               };
     }
 
     /// <summary>

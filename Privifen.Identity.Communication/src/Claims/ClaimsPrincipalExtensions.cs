@@ -150,14 +150,12 @@ public static class ClaimsPrincipalExtensions
             throw new SecurityTokenException($"Invalid actor claim value '{actorClaimValue}' in claims principal.", ex);
         }
 
-        var actorClaimValueResult = new ActorClaimValue
+        return new ActorClaimValue
         {
             ClientId = clientId,
             ClientSubject = clientSubject,
             Usage = usage,
         };
-
-        return actorClaimValueResult;
     }
 
     /// <summary>
