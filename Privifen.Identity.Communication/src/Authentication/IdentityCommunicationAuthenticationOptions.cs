@@ -9,7 +9,7 @@ public class IdentityCommunicationAuthenticationOptions
 {
     /// <summary>
     /// Unique identifier for this app in the organization. Used as a part of client authentication along with <see cref="AppSecret"/>. Setting this allows the named or typed client
-    /// to acquire an OAuth 2.0 or OpenID Connect 1.0 token, and manage it, through the Client Credentials grant. The <c>ClientCredentilasClient</c> instance associated with the
+    /// to acquire an OAuth 2.0 or OpenID Connect 1.0 token, and manage it, through the Client Credentials grant. The <c>ClientCredentialsClient</c> instance associated with the
     /// related <see cref="HttpClient"/> configuration is configured with the <see cref="AppId"/>, <see cref="AppSecret"/>, and values inherited from the
     /// parent <see cref="IdentityCommunicationBuilderOptions"/> (i.e. Authority).
     /// </summary>
