@@ -40,7 +40,7 @@ public sealed class FusionStore
 
     public static readonly XNamespace Atom = "http://www.w3.org/2005/Atom";
 
-    /// <summary>The namespace of the entry etag (ServicePlatform.Http Internal/Constants.2.cs).</summary>
+    /// <summary>The namespace of the entry etag (ServicePlatform.Http Internal/Constants.FusionAtom.cs).</summary>
     public static readonly XNamespace Fusion = "http://standards.privifen.com/2009/fusion";
 
     /// <summary>The namespace of the User content and of the owner and group link relations (Identity.Authentication FusionUser.cs, FusionUserClaimsExtender.cs).</summary>
