@@ -21,12 +21,12 @@ internal static partial class Constants
             /// <summary>
             /// <see href="http://www.ietf.org/rfc/rfc4287.txt">ATOM</see> XML namespace.
             /// </summary>
-            public static readonly XNamespace Atom = (XNamespace)"http://www.w3.org/2005/Atom";
+            public static readonly XNamespace Atom = "http://www.w3.org/2005/Atom";
 
             /// <summary>
             /// Asynchronous Fusion Atom Publishing Extension XML namespace.
             /// </summary>
-            public static readonly XNamespace Fusion = (XNamespace)"http://standards.privifen.com/2009/fusion";
+            public static readonly XNamespace Fusion = "http://standards.privifen.com/2009/fusion";
         }
 
         /// <summary>
