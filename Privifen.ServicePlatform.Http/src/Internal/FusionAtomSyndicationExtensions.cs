@@ -53,9 +53,9 @@ internal static class FusionAtomSyndicationExtensions
 
         // Same rule as SelfUri, matching the "edit" rel case-sensitively and taking only the first
         // match.
-        var selfLink = item.Links.FirstOrDefault(l => l.RelationshipType == Constants.FusionAtom.Rels.Edit);
+        var editLink = item.Links.FirstOrDefault(l => l.RelationshipType == Constants.FusionAtom.Rels.Edit);
 
-        return selfLink?.Uri;
+        return editLink?.Uri;
     }
 
     /// <summary>
@@ -68,9 +68,9 @@ internal static class FusionAtomSyndicationExtensions
         ArgumentNullExceptionExtensions.ThrowIfNull(item, nameof(item));
 
         // Matches the "edit-media" rel exactly. Further edit-media links are ignored.
-        var selfLink = item.Links.FirstOrDefault(l => l.RelationshipType == Constants.FusionAtom.Rels.EditMedia);
+        var editMediaLink = item.Links.FirstOrDefault(l => l.RelationshipType == Constants.FusionAtom.Rels.EditMedia);
 
-        return selfLink?.Uri;
+        return editMediaLink?.Uri;
     }
 
     /// <summary>
