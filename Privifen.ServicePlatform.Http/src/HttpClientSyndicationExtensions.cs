@@ -103,13 +103,11 @@ public static class HttpClientSyndicationExtensions
         // the original as the inner exception.
         try
         {
-            SyndicationFeed? feed = await response.Content
-                .ReadAsSyndicationFeedAsync(cts.Token)
-                .ConfigureAwait(false);
-
             // The read is awaited inside the try, not returned as a bare task, so that its
             // failures pass through the cancellation filter below.
-            return feed;
+            return await response.Content
+                .ReadAsSyndicationFeedAsync(cts.Token)
+                .ConfigureAwait(false);
         }
         catch (Exception ex) when (cts.Token.IsCancellationRequested)
         {
@@ -174,11 +172,9 @@ public static class HttpClientSyndicationExtensions
 
             // Only non-404 responses get here; a null result from the reader is passed straight
             // through to the caller.
-            SyndicationItem? item = await response.Content
+            return await response.Content
                 .ReadAsSyndicationItemAsync(cts.Token)
                 .ConfigureAwait(false);
-
-            return item;
         }
         catch (Exception ex) when (cts.Token.IsCancellationRequested)
         {

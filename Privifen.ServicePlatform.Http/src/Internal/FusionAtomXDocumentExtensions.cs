@@ -55,10 +55,8 @@ internal static class FusionAtomXDocumentExtensions
 
         // The unqualified "rel" attribute is read. Elements without it are skipped through "??
         // false". With the default OrdinalIgnoreCase, "Self" matches "self".
-        var foundElement = elements.FirstOrDefault(el =>
+        return elements.FirstOrDefault(el =>
             el.Attribute(Constants.FusionAtom.Attributes.Rel)?.Value.Equals(rel, stringComparison) ?? false);
-
-        return foundElement;
     }
 
     /// <summary>
