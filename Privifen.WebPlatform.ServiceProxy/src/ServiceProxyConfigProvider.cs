@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using Microsoft.Extensions.Options;
 using Yarp.ReverseProxy.Configuration;
-using IReverseProxyConfigProvider = Yarp.ReverseProxy.Configuration.IProxyConfigProvider;
 
 namespace Privifen.WebPlatform.ServiceProxy;
 
-/// <inheritdoc cref="IReverseProxyConfigProvider" />
-internal sealed class ServiceProxyConfigProvider : IReverseProxyConfigProvider
+/// <inheritdoc cref="IProxyConfigProvider" />
+internal sealed class ServiceProxyConfigProvider : IProxyConfigProvider
 {
     /// <summary>
     /// Names holds every ServiceProxyName added through AddServiceProxy. GetConfig rebuilds the
