@@ -53,8 +53,8 @@ internal sealed class TokenExchangeRequestTransform(string proxyName) : RequestT
             return;
         }
 
-        var httpClientOptionsMonitor = services.GetRequiredService<IOptionsSnapshot<IdentityCommunicationHttpClientOptions>>();
-        var options = httpClientOptionsMonitor.Get(_clientName);
+        var httpClientOptionsSnapshot = services.GetRequiredService<IOptionsSnapshot<IdentityCommunicationHttpClientOptions>>();
+        var options = httpClientOptionsSnapshot.Get(_clientName);
 
         #region Get the resource
         // A configured Resource takes precedence. Discovery runs only when it is null, empty or
