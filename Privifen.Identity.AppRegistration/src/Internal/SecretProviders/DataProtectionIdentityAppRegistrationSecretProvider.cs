@@ -20,7 +20,7 @@ internal class DataProtectionIdentityAppRegistrationSecretProvider : IIdentityAp
     /// </summary>
     private const string ProtectorPurpose = "dynamic-app-registration-secret";
     private readonly string secretFilePath;
-    private readonly string keyRingFilePath;
+    private readonly string keyRingFolderPath;
 
     public DataProtectionIdentityAppRegistrationSecretProvider(string? folderPath)
     {
@@ -30,7 +30,7 @@ internal class DataProtectionIdentityAppRegistrationSecretProvider : IIdentityAp
         }
 
         secretFilePath = Path.Combine(folderPath, "dars");
-        keyRingFilePath = Path.Combine(folderPath, "dars-keyring");
+        keyRingFolderPath = Path.Combine(folderPath, "dars-keyring");
     }
 
     public async Task<string> GetSecretAsync(CancellationToken cancellationToken)
@@ -42,7 +42,7 @@ internal class DataProtectionIdentityAppRegistrationSecretProvider : IIdentityAp
 
         // The key ring path is used as a directory. Unprotect throws unless those keys are the
         // ones that protected the file.
-        var dataProtectionProvider = DataProtectionProvider.Create(new DirectoryInfo(keyRingFilePath));
+        var dataProtectionProvider = DataProtectionProvider.Create(new DirectoryInfo(keyRingFolderPath));
         var protector = dataProtectionProvider.CreateProtector(ProtectorPurpose);
 
         var protectedSecret = await File.ReadAllTextAsync(secretFilePath, cancellationToken)
@@ -67,7 +67,7 @@ internal class DataProtectionIdentityAppRegistrationSecretProvider : IIdentityAp
             throw new InvalidOperationException($"Cannot overwrite existing secret file '{secretFilePath}'.");
         }
 
-        var dataProtectionProvider = DataProtectionProvider.Create(new DirectoryInfo(keyRingFilePath));
+        var dataProtectionProvider = DataProtectionProvider.Create(new DirectoryInfo(keyRingFolderPath));
         var protector = dataProtectionProvider.CreateProtector(ProtectorPurpose);
 
         var protectedSecret = protector.Protect(secret);
