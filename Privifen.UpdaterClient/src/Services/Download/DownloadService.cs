@@ -85,10 +85,10 @@ namespace Privifen.UpdaterClient.Services.Download
         public bool VerifyMinimumDiskSpace(long requiredSpaceInBytes)
         {
             var driveRoot = Path.GetPathRoot(packagesDirectory);
-            var drive = fileSystem.DriveInfo.GetDrives().ToList();
+            var drives = fileSystem.DriveInfo.GetDrives().ToList();
 
             return
-                drive.FirstOrDefault(d => d?.Name == driveRoot)
+                drives.FirstOrDefault(d => d?.Name == driveRoot)
                     ?.AvailableFreeSpace >= requiredSpaceInBytes;
         }
 

@@ -115,7 +115,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices.Lin
 			{
 				// The handlers are attached before Start so that no early output line is missed.
 				process.ErrorDataReceived += new DataReceivedEventHandler((sender, err) => ErrorDataHandler(sender, err, deploymentLogger));
-				process.OutputDataReceived += new DataReceivedEventHandler((sender, err) => OutputDataHandler(sender, err, deploymentLogger));
+				process.OutputDataReceived += new DataReceivedEventHandler((sender, outLine) => OutputDataHandler(sender, outLine, deploymentLogger));
 
 				process.Start();
 				// Begin*ReadLine is valid only after Start. Reading both redirected pipes keeps
@@ -222,13 +222,13 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.SystemProgramsServices.Lin
 
 			foreach (string package in packages)
 			{
-				var v = package.Split(Environment.NewLine);
-				string maintainer = v.FirstOrDefault(l => l.ToLower().StartsWith("maintainer:")) ?? "";
-				string description = v.FirstOrDefault(l => l.ToLower().StartsWith("description:")) ?? "";
+				var packageLines = package.Split(Environment.NewLine);
+				string maintainer = packageLines.FirstOrDefault(l => l.ToLower().StartsWith("maintainer:")) ?? "";
+				string description = packageLines.FirstOrDefault(l => l.ToLower().StartsWith("description:")) ?? "";
 				// Example: the chunk " privifen-updater\nStatus: install ok installed\n..." gives
 				// packageName "privifen-updater".
-				string packageName = v.First()?.Trim() ?? "";
-				string version = v.FirstOrDefault(l => l.ToLower().StartsWith("version:")) ?? "";
+				string packageName = packageLines.First()?.Trim() ?? "";
+				string version = packageLines.FirstOrDefault(l => l.ToLower().StartsWith("version:")) ?? "";
 
 				if (string.IsNullOrWhiteSpace(packageName) || string.IsNullOrWhiteSpace(version))
 				{
