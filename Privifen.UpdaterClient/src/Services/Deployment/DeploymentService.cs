@@ -54,7 +54,7 @@ namespace Privifen.UpdaterClient.Services.Deployment
         /// </summary>
         /// <param name="cancellationToken">The <see cref="CancellationToken"/> to use.</param>
         /// <returns>If the operation was successful with an error message.</returns>
-        public async Task<(bool Success, string? InstallAnnouncementResult)> CreateDeploymentAsync(CancellationToken cancellationToken)
+        public async Task<(bool Success, string? ErrorMessage)> CreateDeploymentAsync(CancellationToken cancellationToken)
         {
             var deploymentInfo = await deploymentDataService.GetDeploymentInfoAsync(cancellationToken);
             if (deploymentInfo != null)

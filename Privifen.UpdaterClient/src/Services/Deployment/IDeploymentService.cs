@@ -14,5 +14,5 @@ public interface IDeploymentService
     /// </summary>
     /// <param name="cancellationToken"></param>
     /// <returns></returns>
-    public Task<(bool Success, string? InstallAnnouncementResult)> CreateDeploymentAsync(CancellationToken cancellationToken);
+    public Task<(bool Success, string? ErrorMessage)> CreateDeploymentAsync(CancellationToken cancellationToken);
 }
