@@ -98,9 +98,7 @@ namespace Privifen.UpdaterClient.Services.CredentialServices
             }
 
             var jsonString = await fileSystem.File.ReadAllTextAsync(this.machineConfigFilePath, cancellationToken);
-            var machineConfig = JsonConvert.DeserializeObject<MachineConfig?>(jsonString);
-
-            return machineConfig;
+            return JsonConvert.DeserializeObject<MachineConfig?>(jsonString);
         }
 
         /// <summary>
@@ -134,9 +132,7 @@ namespace Privifen.UpdaterClient.Services.CredentialServices
                 var password = new byte[strength * 3];
                 rng.GetNonZeroBytes(password);
                 var passwordBytes = Encoding.UTF8.GetBytes(Convert.ToBase64String(password));
-                var protectedPassword = Convert.ToBase64String(this.dataProtectionService.Protect(passwordBytes));
-
-                return protectedPassword;
+                return Convert.ToBase64String(this.dataProtectionService.Protect(passwordBytes));
             }
         }
 

@@ -146,7 +146,6 @@ public class SystemProgramsService : ISystemProgramsService
     public IEnumerable<InstalledProductInfo> GetInstalledProgramInfos(IDeploymentLogger? deploymentLogger)
     {
         //Gets a reverse map of of Upgrade Codes to Product Codes
-        _ = new Dictionary<Guid, Guid>();
         try
         {
             /* Wix MSI's generate an "Upgrade Code" that links multiple versions of a program together.
