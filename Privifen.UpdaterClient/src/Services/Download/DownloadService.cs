@@ -214,7 +214,7 @@ namespace Privifen.UpdaterClient.Services.Download
 
         private string GetFileExtensionFromPackageInfo(DeploymentPackageInfo deploymentPackageInfo)
         {
-            if (deploymentPackageInfo.InstallerInfo.ProductId == "eef2b74b-4ff7-484b-94a8-2f36b5a1fb68")
+            if (deploymentPackageInfo.InstallerInfo.ProductId == Constants.Announcements.ObdeniaAnnouncementProductId)
             {
                 return ".dakannouncements";
             }

@@ -143,7 +143,7 @@ namespace Privifen.UpdaterClient.Services.Execute
 
             var executableCommand = "";
             var executableArguments = "";
-            if(package.InstallerInfo.ProductId == "eef2b74b-4ff7-484b-94a8-2f36b5a1fb68")
+            if(package.InstallerInfo.ProductId == Constants.Announcements.ObdeniaAnnouncementProductId)
             {
                 return (await announcementService.TryInstallLocalAnnouncementPackageAsync(package.InstallerInfo, executablePath, cancellationToken, deploymentLogger)).Item2;
             }
@@ -165,7 +165,7 @@ namespace Privifen.UpdaterClient.Services.Execute
                     executableArguments = package.InstallerInfo.InstallArguments;
                 }
 
-                executableArguments = executableArguments.Replace("d5648b50-ef22-4cd0-99a9-2b3033b3462e", Path.GetFileName(executablePath));
+                executableArguments = executableArguments.Replace(Constants.InstallerArgsFilenamePlaceholder, Path.GetFileName(executablePath));
             }
             else
             {
@@ -176,11 +176,11 @@ namespace Privifen.UpdaterClient.Services.Execute
             deploymentLogger?.LogInformation($"Running [{executableCommand}] with args [{executableArguments}]");
 
             var isUpdaterClient =
-                package.InstallerInfo.ProductId.Equals("Privifen Updater Client", StringComparison.InvariantCultureIgnoreCase)
+                package.InstallerInfo.ProductId.Equals(Constants.WindowsInstallerProductIdFriendlyName, StringComparison.InvariantCultureIgnoreCase)
                     ||
-                package.InstallerInfo.ProductId.Equals("681093C2-7872-4BE1-8BF3-448DEF987A06", StringComparison.InvariantCultureIgnoreCase)
+                package.InstallerInfo.ProductId.Equals(Constants.WindowsInstallerProductIdGuid, StringComparison.InvariantCultureIgnoreCase)
                     ||
-                package.InstallerInfo.ProductId.Equals("updaterclient", StringComparison.InvariantCultureIgnoreCase);
+                package.InstallerInfo.ProductId.Equals(Constants.DebianPackageId, StringComparison.InvariantCultureIgnoreCase);
 
             var shouldKillIfTimeoutExpires = !isUpdaterClient;
 
@@ -195,7 +195,7 @@ namespace Privifen.UpdaterClient.Services.Execute
 
         private string GetFileExtensionFromPackageInfo(DeploymentPackageInfo deploymentPackageInfo)
         {
-            if (deploymentPackageInfo.InstallerInfo.ProductId == "eef2b74b-4ff7-484b-94a8-2f36b5a1fb68")
+            if (deploymentPackageInfo.InstallerInfo.ProductId == Constants.Announcements.ObdeniaAnnouncementProductId)
             {
                 return ".dakannouncements";
             }

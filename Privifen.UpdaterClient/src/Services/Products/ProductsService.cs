@@ -40,7 +40,7 @@ namespace Privifen.UpdaterClient.Services.Products
             // The announcement client is not a service and therefore won't appear in the installed programs lists.
             // If the announcement client is installed, add it to the installedPrograms list
             var (isAnnouncementInstalled, announcementInstalledProgInfo) = await announcementService
-                .TryGetAnnouncementInstalledProgramInfoAsync(warnOnPermissionsError: osInfo.Platform == "Windows", cancellationToken, null!);
+                .TryGetAnnouncementInstalledProgramInfoAsync(warnOnPermissionsError: osInfo.Platform == Constants.Platform.Windows, cancellationToken, null!);
             // The entry is added only when the flag is true and the info is non-null.
             if (isAnnouncementInstalled && announcementInstalledProgInfo != null)
                 installedPrograms.Add(announcementInstalledProgInfo);
@@ -55,7 +55,7 @@ namespace Privifen.UpdaterClient.Services.Products
 					// package without a match takes the version of the entry with this fixed
 					// ProductId, if one exists.
 					if (installedVersion == null && isAnnouncementInstalled && productId == Constants.Announcements.ObdeniaAnnouncementProductId)
-						installedVersion = installedPrograms.FirstOrDefault(p => p.ProductId == "eef2b74b-4ff7-484b-94a8-2f36b5a1fb68")?.Version;
+						installedVersion = installedPrograms.FirstOrDefault(p => p.ProductId == Constants.Announcements.ObdeniaAnnouncementProductId)?.Version;
 
 					// A package with no installed match gets an empty InstalledVersion, not null.
 					return new ProductUpdateInfo

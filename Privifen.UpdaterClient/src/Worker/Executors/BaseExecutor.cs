@@ -117,7 +117,7 @@ namespace Privifen.UpdaterClient.Worker.Executors
 
             // The platform must equal "Windows" exactly, including case.
             var (success, installerProgram) = await this.announcementService.TryGetAnnouncementInstalledProgramInfoAsync(
-                osInfo.Platform == "Windows",
+                osInfo.Platform == Constants.Platform.Windows,
                 cancellationToken,
                 this.deploymentLogger);
             // When the lookup fails, the installer program is simply left out of the comparison.

@@ -94,7 +94,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.OSInfoServices.Linux
 				LOGO=ubuntu-logo
 			*/
 
-			osInfo.Platform = "Linux";
+			osInfo.Platform = Constants.Platform.Linux;
 			// Example: PRETTY_NAME="Ubuntu 24.04.2 LTS" gives Name "Ubuntu 24.04.2 LTS",
 			// VERSION_ID="24.04" gives Version "24.04", and "Kernel: Linux 6.11.0-26-generic"
 			// gives KernelVersion "Linux 6.11.0-26-generic".

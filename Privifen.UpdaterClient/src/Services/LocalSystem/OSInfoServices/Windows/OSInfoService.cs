@@ -27,7 +27,7 @@ namespace Privifen.UpdaterClient.Services.LocalSystem.OSInfoServices.Windows
 			// version string, such as "Microsoft Windows NT 10.0.19045.0".
 			return Task.FromResult(new OSInfo
 			{
-				Platform = "Windows",
+				Platform = Constants.Platform.Windows,
 				Version = Environment.OSVersion.Version.ToString(),
 				Name = Environment.OSVersion.Platform.ToString(),
 				KernelVersion = Environment.OSVersion.VersionString
