@@ -39,7 +39,7 @@ public class SelfUpdateCleanup : IStartupTask
             // Passed to bash as its arguments. It lists the current crontab, drops every line that
             // contains 'updaterclient' anywhere, and installs what remains. Any entry containing
             // that text is removed, whatever else it does.
-            var fileName = "-c \"(crontab -l) | grep -v 'updaterclient' | crontab -\"";
+            var arguments = "-c \"(crontab -l) | grep -v 'updaterclient' | crontab -\"";
 
             var workingDirectory = Environment.CurrentDirectory;
 
@@ -48,7 +48,7 @@ public class SelfUpdateCleanup : IStartupTask
                 StartInfo = new ProcessStartInfo
                 {
                     FileName = "/bin/bash",
-                    Arguments = fileName,
+                    Arguments = arguments,
                     WorkingDirectory = workingDirectory,
                     CreateNoWindow = true,
                     ErrorDialog = false,
