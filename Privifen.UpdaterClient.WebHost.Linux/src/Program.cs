@@ -76,9 +76,9 @@ namespace Privifen.UpdaterClient.WebHost.Linux
                         var optionsTypeService = host.Services.GetService(optionsType);
                         // IOptions<T> is covariant, so any reference-type options class matches
                         // IOptions<object>. Value-type options would not match and are skipped.
-                        if (optionsTypeService is IOptions<object> value)
+                        if (optionsTypeService is IOptions<object> options)
                         {
-                            helpSection[helpOption.Type.Name] = JsonValue.Create(value.Value);
+                            helpSection[helpOption.Type.Name] = JsonValue.Create(options.Value);
                         }
                     }
 
