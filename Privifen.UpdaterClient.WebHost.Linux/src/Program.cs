@@ -53,7 +53,7 @@ namespace Privifen.UpdaterClient.WebHost.Linux
                         .ConfigureKestrel(serverOptions =>
                         {
                             // Kestrel listens on this fixed port on every network interface.
-                            serverOptions.ListenAnyIP(13097);
+                            serverOptions.ListenAnyIP(Privifen.UpdaterClient.Constants.OnPremisePort);
                         }))
                     .UseSerilog((_, serviceProvider, loggerConfig) =>
                     {
