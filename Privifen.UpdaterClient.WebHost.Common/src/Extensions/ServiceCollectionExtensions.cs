@@ -60,13 +60,13 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
         {
             services.AddSingleton<IConfigService>(serviceProvider =>
             {
-                var configService = serviceProvider.GetRequiredService
+                var logger = serviceProvider.GetRequiredService
                     <Microsoft.Extensions.Logging.ILoggerFactory>()
                     .CreateLogger<ConfigService>();
 
                 var fileSystem = serviceProvider.GetRequiredService<System.IO.Abstractions.IFileSystem>();
 
-                return new ConfigService(configService, fileSystem, configFilePath);
+                return new ConfigService(logger, fileSystem, configFilePath);
             });
 
             return services;
@@ -79,7 +79,7 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
         {
             services.AddSingleton<ICredentialService>(serviceProvider =>
             {
-                var credentialService = serviceProvider.GetRequiredService
+                var logger = serviceProvider.GetRequiredService
                     <Microsoft.Extensions.Logging.ILoggerFactory>()
                     .CreateLogger<CredentialService>();
 
@@ -89,7 +89,7 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
 
                 var dataProtectionService = serviceProvider.GetRequiredService<IDataProtectionService>();
 
-                return new CredentialService(credentialService, configService, fileSystem, dataProtectionService, machineConfigFilePath);
+                return new CredentialService(logger, configService, fileSystem, dataProtectionService, machineConfigFilePath);
             });
 
             return services;
