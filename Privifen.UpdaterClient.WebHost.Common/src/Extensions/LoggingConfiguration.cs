@@ -45,7 +45,7 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
             }
 
             // Dictionary of overrides to the current Serilog minimum log level
-            var loggingOverGridOverrides = new Dictionary<string, LogEventLevel>
+            var minimumLevelOverrides = new Dictionary<string, LogEventLevel>
             {
                 // Re-reinforce Microsoft namespaces minimum logging level to informational to prevent chattiness.
                 { "Microsoft", LogEventLevel.Information },
@@ -53,7 +53,7 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
                 { "System", LogEventLevel.Information },
             };
 
-            foreach (KeyValuePair<string, LogEventLevel> overrideKeyValue in loggingOverGridOverrides)
+            foreach (KeyValuePair<string, LogEventLevel> overrideKeyValue in minimumLevelOverrides)
             {
                 loggerConfiguration.MinimumLevel.Override(overrideKeyValue.Key, overrideKeyValue.Value);
             }
