@@ -105,11 +105,11 @@ namespace Privifen.UpdaterClient.WebHost.Common.Extensions
                 .File(
                     logFilePath,
                     restrictedToMinimumLevel: loggingOptions.FileLevel,
-                    fileSizeLimitBytes: 2097152L,
-                    retainedFileTimeLimit: TimeSpan.FromDays(7),
+                    fileSizeLimitBytes: Constants.Logging.FileSizeLimitBytes,
+                    retainedFileTimeLimit: TimeSpan.FromDays(Constants.Logging.LogFilesRetentionTimeLimitDays),
                     outputTemplate: "{Timestamp:u} [{SourceContext}] [{Level}] {Message} {Properties:j}{NewLine}{Exception}",
                     rollingInterval: RollingInterval.Day,
-                    retainedFileCountLimit: 7,
+                    retainedFileCountLimit: Constants.Logging.LogFilesRetentionTotalCountLimit,
                     rollOnFileSizeLimit: true
                 );
         }
