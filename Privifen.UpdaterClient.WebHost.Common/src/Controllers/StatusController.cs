@@ -44,9 +44,9 @@ public class StatusController : Controller
     [ProducesResponseType(500)]
     public virtual async Task<IActionResult> GetUpdaterClientStatusAsync(CancellationToken cancellationToken)
     {
-        ClientStatusInfo onlineStatus = await statusService.GetUpdaterClientStatusAsync(cancellationToken).ConfigureAwait(false);
+        ClientStatusInfo clientStatus = await statusService.GetUpdaterClientStatusAsync(cancellationToken).ConfigureAwait(false);
 
-        return Ok(onlineStatus);
+        return Ok(clientStatus);
     }
 
     /// <summary>
